@@ -1,0 +1,377 @@
+// Stand-in for Unity's textures and materials (UnityEngine core module): Texture2D keeps real
+// pixels (row 0 at the bottom, as in Unity), RenderTexture holds what the camera or Graphics.Blit
+// put in it, ImageConversion encodes and decodes PNG and JPEG for real through SkiaSharp.
+using System;
+using System.Collections.Generic;
+using SkiaSharp;
+
+namespace UnityEngine
+{
+    public enum TextureFormat
+    {
+        Alpha8 = 1,
+        RGB24 = 3,
+        RGBA32 = 4,
+        ARGB32 = 5,
+        BGRA32 = 14
+    }
+
+    public enum FilterMode
+    {
+        Point,
+        Bilinear,
+        Trilinear
+    }
+
+    public enum TextureWrapMode
+    {
+        Repeat,
+        Clamp,
+        Mirror,
+        MirrorOnce
+    }
+
+    public enum RenderTextureFormat
+    {
+        ARGB32 = 0,
+        Default = 7
+    }
+
+    public class Texture : Object
+    {
+        internal int _width;
+        internal int _height;
+        internal Color[] _pixels = Array.Empty<Color>();
+
+        public virtual int width { get => _width; set => _width = value; }
+        public virtual int height { get => _height; set => _height = value; }
+        public FilterMode filterMode { get; set; } = FilterMode.Bilinear;
+        public TextureWrapMode wrapMode { get; set; } = TextureWrapMode.Clamp;
+
+        internal override Object CloneObject()
+        {
+            var copy = (Texture)base.CloneObject();
+            copy._pixels = (Color[])_pixels.Clone();
+            return copy;
+        }
+
+        internal void Allocate(int w, int h)
+        {
+            _width = Math.Max(0, w);
+            _height = Math.Max(0, h);
+            _pixels = new Color[_width * _height];
+        }
+
+        internal Color Sample(float u, float v)
+        {
+            if (_width == 0 || _height == 0) return Color.clear;
+            int x = Mathf.Clamp((int)(u * _width), 0, _width - 1);
+            int y = Mathf.Clamp((int)(v * _height), 0, _height - 1);
+            return _pixels[y * _width + x];
+        }
+    }
+
+    public sealed class Texture2D : Texture
+    {
+        public TextureFormat format { get; private set; }
+
+        public Texture2D(int width, int height) : this(width, height, TextureFormat.RGBA32, true) { }
+
+        public Texture2D(int width, int height, TextureFormat textureFormat, bool mipChain)
+        {
+            format = textureFormat;
+            Allocate(width, height);
+            for (int i = 0; i < _pixels.Length; i++) _pixels[i] = new Color(0.804f, 0.804f, 0.804f, 1f);
+        }
+
+        Texture2D() { }
+
+        public static Texture2D whiteTexture
+        {
+            get
+            {
+                var t = new Texture2D(4, 4);
+                t.SetPixels(Fill(16, Color.white));
+                return t;
+            }
+        }
+
+        static Color[] Fill(int n, Color c)
+        {
+            var a = new Color[n];
+            for (int i = 0; i < n; i++) a[i] = c;
+            return a;
+        }
+
+        bool In(int x, int y) => x >= 0 && y >= 0 && x < _width && y < _height;
+
+        public Color GetPixel(int x, int y)
+        {
+            x = Mathf.Clamp(x, 0, Math.Max(0, _width - 1));
+            y = Mathf.Clamp(y, 0, Math.Max(0, _height - 1));
+            return _pixels.Length == 0 ? Color.clear : _pixels[y * _width + x];
+        }
+
+        public Color GetPixelBilinear(float u, float v) => Sample(u, v);
+
+        public void SetPixel(int x, int y, Color color)
+        {
+            if (In(x, y)) _pixels[y * _width + x] = color;
+        }
+
+        public Color[] GetPixels() => (Color[])_pixels.Clone();
+
+        public Color[] GetPixels(int x, int y, int blockWidth, int blockHeight)
+        {
+            var result = new Color[blockWidth * blockHeight];
+            for (int j = 0; j < blockHeight; j++)
+                for (int i = 0; i < blockWidth; i++) result[j * blockWidth + i] = GetPixel(x + i, y + j);
+            return result;
+        }
+
+        public Color32[] GetPixels32()
+        {
+            var result = new Color32[_pixels.Length];
+            for (int i = 0; i < _pixels.Length; i++) result[i] = _pixels[i];
+            return result;
+        }
+
+        public void SetPixels(Color[] colors)
+        {
+            if (colors.Length != _pixels.Length) throw new ArgumentException("Array size must be at least width*height");
+            Array.Copy(colors, _pixels, colors.Length);
+        }
+
+        public void SetPixels(int x, int y, int blockWidth, int blockHeight, Color[] colors)
+        {
+            for (int j = 0; j < blockHeight; j++)
+                for (int i = 0; i < blockWidth; i++) SetPixel(x + i, y + j, colors[j * blockWidth + i]);
+        }
+
+        public void SetPixels32(Color32[] colors)
+        {
+            for (int i = 0; i < colors.Length && i < _pixels.Length; i++) _pixels[i] = colors[i];
+        }
+
+        public void Apply() { }
+
+        public void Apply(bool updateMipmaps) { }
+
+        public void Apply(bool updateMipmaps, bool makeNoLongerReadable) { }
+
+        public bool Reinitialize(int w, int h)
+        {
+            Allocate(w, h);
+            return true;
+        }
+
+        public bool Resize(int w, int h) => Reinitialize(w, h);
+
+        /// <summary>Copies pixels of the active render texture (or of a blank screen) into this texture.</summary>
+        public void ReadPixels(Rect source, int destX, int destY)
+        {
+            var src = RenderTexture.active;
+            for (int j = 0; j < (int)source.height; j++)
+            {
+                for (int i = 0; i < (int)source.width; i++)
+                {
+                    int sx = (int)source.x + i, sy = (int)source.y + j;
+                    Color c = src != null && sx < src._width && sy < src._height && sx >= 0 && sy >= 0 ? src._pixels[sy * src._width + sx] : Color.black;
+                    SetPixel(destX + i, destY + j, c);
+                }
+            }
+        }
+
+        public void ReadPixels(Rect source, int destX, int destY, bool recalculateMipMaps) => ReadPixels(source, destX, destY);
+
+        internal static Texture2D FromBitmap(SKBitmap bmp)
+        {
+            var t = new Texture2D();
+            t.format = TextureFormat.RGBA32;
+            t.CopyFrom(bmp);
+            return t;
+        }
+
+        internal void CopyFrom(SKBitmap bmp)
+        {
+            Allocate(bmp.Width, bmp.Height);
+            for (int y = 0; y < bmp.Height; y++)
+            {
+                for (int x = 0; x < bmp.Width; x++)
+                {
+                    var p = bmp.GetPixel(x, y);
+                    _pixels[(bmp.Height - 1 - y) * _width + x] = new Color(p.Red / 255f, p.Green / 255f, p.Blue / 255f, p.Alpha / 255f);
+                }
+            }
+        }
+
+        internal SKBitmap ToBitmap()
+        {
+            var bmp = new SKBitmap(Math.Max(1, _width), Math.Max(1, _height), SKColorType.Rgba8888, SKAlphaType.Unpremul);
+            for (int y = 0; y < _height; y++)
+            {
+                for (int x = 0; x < _width; x++)
+                {
+                    Color32 c = _pixels[y * _width + x];
+                    bmp.SetPixel(x, _height - 1 - y, new SKColor(c.r, c.g, c.b, c.a));
+                }
+            }
+            return bmp;
+        }
+    }
+
+    public class RenderTexture : Texture
+    {
+        static readonly List<RenderTexture> s_pool = new List<RenderTexture>();
+
+        public static RenderTexture active { get; set; }
+
+        public int depth { get; set; }
+
+        public RenderTexture(int width, int height, int depth)
+        {
+            Allocate(width, height);
+            this.depth = depth;
+        }
+
+        public RenderTexture(int width, int height, int depth, RenderTextureFormat format) : this(width, height, depth) { }
+
+        public static RenderTexture GetTemporary(int width, int height) => GetTemporary(width, height, 0);
+
+        public static RenderTexture GetTemporary(int width, int height, int depthBuffer)
+        {
+            var rt = s_pool.Find(r => r.width == width && r.height == height && !r._destroyed);
+            if (rt != null)
+            {
+                s_pool.Remove(rt);
+                return rt;
+            }
+            return new RenderTexture(width, height, depthBuffer);
+        }
+
+        public static void ReleaseTemporary(RenderTexture temp)
+        {
+            if (temp != null && !s_pool.Contains(temp)) s_pool.Add(temp);
+        }
+
+        public bool Create() => true;
+
+        public void Release() { }
+
+        public bool IsCreated() => true;
+
+        internal void Fill(Color c)
+        {
+            for (int i = 0; i < _pixels.Length; i++) _pixels[i] = c;
+        }
+    }
+
+    public static class Graphics
+    {
+        /// <summary>Copies a texture into a render texture, scaled to its size.</summary>
+        public static void Blit(Texture source, RenderTexture dest)
+        {
+            var target = dest ?? RenderTexture.active;
+            if (target == null || source == null) return;
+            for (int y = 0; y < target._height; y++)
+            {
+                for (int x = 0; x < target._width; x++)
+                {
+                    target._pixels[y * target._width + x] = source.Sample((x + 0.5f) / target._width, (y + 0.5f) / target._height);
+                }
+            }
+        }
+    }
+
+    public static class ImageConversion
+    {
+        public static byte[] EncodeToPNG(this Texture2D tex) => Encode(tex, SKEncodedImageFormat.Png, 100);
+
+        public static byte[] EncodeToJPG(this Texture2D tex) => EncodeToJPG(tex, 75);
+
+        public static byte[] EncodeToJPG(this Texture2D tex, int quality) => Encode(tex, SKEncodedImageFormat.Jpeg, Mathf.Clamp(quality, 1, 100));
+
+        static byte[] Encode(Texture2D tex, SKEncodedImageFormat format, int quality)
+        {
+            using var bmp = tex.ToBitmap();
+            using var image = SKImage.FromBitmap(bmp);
+            using var data = image.Encode(format, quality);
+            return data.ToArray();
+        }
+
+        /// <summary>Decodes PNG or JPEG bytes into the texture, which takes the image's size.</summary>
+        public static bool LoadImage(this Texture2D tex, byte[] data) => LoadImage(tex, data, false);
+
+        public static bool LoadImage(this Texture2D tex, byte[] data, bool markNonReadable)
+        {
+            if (data == null || data.Length == 0) return false;
+            using var bmp = SKBitmap.Decode(data);
+            if (bmp == null) return false;
+            using var rgba = bmp.ColorType == SKColorType.Rgba8888 && bmp.AlphaType == SKAlphaType.Unpremul ? bmp.Copy() : ConvertToRgba(bmp);
+            tex.CopyFrom(rgba);
+            return true;
+        }
+
+        static SKBitmap ConvertToRgba(SKBitmap bmp)
+        {
+            var dst = new SKBitmap(new SKImageInfo(bmp.Width, bmp.Height, SKColorType.Rgba8888, SKAlphaType.Unpremul));
+            using (var canvas = new SKCanvas(dst)) canvas.DrawBitmap(bmp, 0, 0);
+            return dst;
+        }
+    }
+
+    public sealed class Sprite : Object
+    {
+        public Texture2D texture { get; private set; }
+        public Rect rect { get; private set; }
+        public Vector2 pivot { get; private set; }
+        public float pixelsPerUnit { get; private set; } = 100f;
+
+        public static Sprite Create(Texture2D texture, Rect rect, Vector2 pivot) => Create(texture, rect, pivot, 100f);
+
+        public static Sprite Create(Texture2D texture, Rect rect, Vector2 pivot, float pixelsPerUnit)
+        {
+            return new Sprite { texture = texture, rect = rect, pivot = new Vector2(pivot.x * rect.width, pivot.y * rect.height), pixelsPerUnit = pixelsPerUnit, name = texture != null ? texture.name : "" };
+        }
+    }
+
+    public class Shader : Object
+    {
+        public static Shader Find(string name) => new Shader { name = name };
+    }
+
+    public class Material : Object
+    {
+        readonly Dictionary<string, object> _properties = new Dictionary<string, object>();
+
+        public Shader shader { get; set; }
+
+        public Material(Shader shader)
+        {
+            this.shader = shader;
+            name = shader?.name ?? "Material";
+        }
+
+        public Material(Material source)
+        {
+            shader = source.shader;
+            name = source.name;
+            foreach (var kv in source._properties) _properties[kv.Key] = kv.Value;
+        }
+
+        internal override Object CloneObject() => new Material(this);
+
+        public Color color { get => GetColor("_Color"); set => SetColor("_Color", value); }
+        public Texture mainTexture { get => GetTexture("_MainTex"); set => SetTexture("_MainTex", value); }
+
+        public bool HasProperty(string n) => _properties.ContainsKey(n);
+        public void SetVector(string n, Vector4 v) => _properties[n] = v;
+        public Vector4 GetVector(string n) => _properties.TryGetValue(n, out var v) && v is Vector4 x ? x : Vector4.zero;
+        public void SetColor(string n, Color c) => _properties[n] = c;
+        public Color GetColor(string n) => _properties.TryGetValue(n, out var v) && v is Color c ? c : Color.white;
+        public void SetFloat(string n, float f) => _properties[n] = f;
+        public float GetFloat(string n) => _properties.TryGetValue(n, out var v) && v is float f ? f : 0f;
+        public void SetTexture(string n, Texture t) => _properties[n] = t;
+        public Texture GetTexture(string n) => _properties.TryGetValue(n, out var v) ? v as Texture : null;
+    }
+}
