@@ -668,6 +668,17 @@ namespace UnityEngine
         public static void AddPersistentListener(Events.UnityEventBase ev, Object target, string methodName, object argument = null) =>
             ev.AddPersistent(target, methodName, argument);
 
+        /// <summary>Where dialogs (file browsers, pickers) read the user's answer, one line each.</summary>
+        public static System.IO.TextReader DialogInput { get; set; } = Console.In;
+
+        /// <summary>Prints a dialog's prompt and reads the answer; null when the user cancels (empty line or no input).</summary>
+        public static string AskDialog(string prompt)
+        {
+            Console.Out.WriteLine(prompt);
+            string answer = DialogInput.ReadLine();
+            return string.IsNullOrWhiteSpace(answer) ? null : answer.Trim();
+        }
+
         /// <summary>Raised at the start of each frame, before Start and Update.</summary>
         public static event Action FrameStarted
         {
