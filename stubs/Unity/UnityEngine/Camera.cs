@@ -179,13 +179,7 @@ namespace UnityEngine
             }
         }
 
-        void Awake()
-        {
-            UpdateRect();
-            EngineHost.FrameStarted += UpdateRect;
-        }
-
-        void OnDestroy() => EngineHost.FrameStarted -= UpdateRect;
+        void Awake() => UpdateRect();
     }
 
     public sealed class CanvasGroup : Behaviour

@@ -217,6 +217,7 @@ namespace UnityEngine
             ResumeCoroutines(false);
             RunStarts();
             foreach (var b in Ordered()) if (Runs(b)) Message(b, "LateUpdate");
+            Canvas.ForceUpdateCanvases();
             ResumeCoroutines(true);
             ProcessDestroyQueue();
         }
