@@ -1,0 +1,7 @@
+// The day/night button cycles through the first three values in this order.
+public enum DayNightModeEnum
+{
+    Day,
+    ModelsNightOnly,
+    Night
+}

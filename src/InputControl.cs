@@ -1,0 +1,24 @@
+using System;
+using UnityEngine;
+using Zalnorel.Global;
+
+/// <summary>
+/// Mouse and touch input of the montage.
+/// </summary>
+public class InputControl : MonoBehaviour
+{
+    private void Awake()
+    {
+        PC.In = this;
+    }
+
+    public bool Click1Down()
+    {
+        throw new NotImplementedException();
+    }
+
+    public void Zoom_n_drag2V_n_rotate2D(out float deltaScale, out float deltaHeight, out float deltaRotation)
+    {
+        throw new NotImplementedException();
+    }
+}

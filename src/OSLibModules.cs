@@ -1,0 +1,13 @@
+using System;
+using System.Collections.Generic;
+
+/// <summary>
+/// The configurable modules of a catalogue object.
+/// </summary>
+public class OSLibModules
+{
+    public List<OSLibModule> GetStandardModuleList()
+    {
+        throw new NotImplementedException();
+    }
+}

@@ -1,0 +1,18 @@
+using System;
+using UnityEngine;
+
+/// <summary>
+/// A text shape of the DP2 site plan.
+/// </summary>
+public class ReSizableInputTextRect : MonoBehaviour
+{
+    public string GetText()
+    {
+        throw new NotImplementedException();
+    }
+
+    public void SetTextFromSavedData(DataContainer.FloatingTextData data, bool fromSave)
+    {
+        throw new NotImplementedException();
+    }
+}

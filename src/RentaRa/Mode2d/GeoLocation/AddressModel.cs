@@ -1,0 +1,7 @@
+namespace RentaRa.Mode2d.GeoLocation
+{
+    public class AddressModel
+    {
+        public AddressFeature Address;
+    }
+}

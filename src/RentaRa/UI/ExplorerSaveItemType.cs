@@ -1,0 +1,8 @@
+namespace RentaRa.UI
+{
+    public enum ExplorerSaveItemType
+    {
+        Save,
+        Load
+    }
+}

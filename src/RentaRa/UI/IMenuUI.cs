@@ -1,0 +1,6 @@
+namespace RentaRa.UI
+{
+    public interface IMenuUI
+    {
+    }
+}

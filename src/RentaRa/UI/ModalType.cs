@@ -1,0 +1,7 @@
+namespace RentaRa.UI
+{
+    public enum ModalType
+    {
+        PickLibraryPhotoModal
+    }
+}

@@ -1,0 +1,7 @@
+namespace RentaRa.UI.Montage
+{
+    public enum MenuSlidersMode
+    {
+        One
+    }
+}

@@ -1,0 +1,11 @@
+namespace RentaRa.UI.Montage
+{
+    public enum RightMenuMontageActions
+    {
+        None,
+        Time,
+        Orientation,
+        Luminosty,
+        LightPower
+    }
+}

@@ -1,0 +1,21 @@
+using System;
+using UnityEngine;
+using UnityEngine.UI;
+
+namespace RentaRa.UI
+{
+    public class UiButton : MonoBehaviour
+    {
+        [SerializeField] private Button button;
+
+        public Button GetButton()
+        {
+            return button;
+        }
+
+        public void MarkButtonInteractable(bool interactable)
+        {
+            throw new NotImplementedException();
+        }
+    }
+}
