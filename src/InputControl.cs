@@ -14,7 +14,7 @@ public class InputControl : MonoBehaviour
 
     public bool Click1Down()
     {
-        throw new NotImplementedException();
+        return Input.GetMouseButtonDown(0);
     }
 
     public void Zoom_n_drag2V_n_rotate2D(out float deltaScale, out float deltaHeight, out float deltaRotation)

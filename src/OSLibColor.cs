@@ -1,23 +1,10 @@
-using System;
-using UnityEngine;
-
 /// <summary>
 /// A colour choice of a catalogue module.
 /// </summary>
-public class OSLibColor
+public class OSLibColor : OSLibEntry
 {
-    public string GetText(string lang)
-    {
-        throw new NotImplementedException();
-    }
-
     public string GetColorType()
     {
-        throw new NotImplementedException();
-    }
-
-    public Texture2D GetThumbnail()
-    {
-        throw new NotImplementedException();
+        return type;
     }
 }

@@ -1,13 +1,15 @@
-using System;
 using System.Collections.Generic;
+using Newtonsoft.Json;
 
 /// <summary>
 /// The configurable modules of a catalogue object.
 /// </summary>
 public class OSLibModules
 {
+    [JsonProperty] private List<OSLibModule> standard = new List<OSLibModule>();
+
     public List<OSLibModule> GetStandardModuleList()
     {
-        throw new NotImplementedException();
+        return standard;
     }
 }

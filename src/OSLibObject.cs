@@ -1,28 +1,19 @@
-using System;
-using UnityEngine;
+using Newtonsoft.Json;
 
 /// <summary>
 /// An object of the catalogue.
 /// </summary>
-public class OSLibObject
+public class OSLibObject : OSLibEntry
 {
-    public string GetText(string lang)
-    {
-        throw new NotImplementedException();
-    }
+    [JsonProperty] private OSLibModules modules = new OSLibModules();
 
     public string GetObjectType()
     {
-        throw new NotImplementedException();
-    }
-
-    public Texture2D GetThumbnail()
-    {
-        throw new NotImplementedException();
+        return type;
     }
 
     public OSLibModules GetModules()
     {
-        throw new NotImplementedException();
+        return modules;
     }
 }

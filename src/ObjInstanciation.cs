@@ -8,6 +8,10 @@ using Zalnorel.Global;
 /// </summary>
 public class ObjInstanciation : MonoBehaviour
 {
+    [SerializeField] private Transform objectsRoot;
+    [SerializeField] private Camera montageCamera;
+    [SerializeField] private float spawnDistance = 10;
+
     // Raised with the number of placed objects.
     public Action<int> OnNumberOfInstantiatedObjectChange;
 
@@ -19,11 +23,32 @@ public class ObjInstanciation : MonoBehaviour
     // i0 to i3: the object's library path, -1 for unused levels.
     public void AddObject(OSLibObject obj, int i0, int i1, int i2, int i3)
     {
-        throw new NotImplementedException();
+        Transform cam = montageCamera.transform;
+        Place(obj, cam.position + cam.forward * spawnDistance, i0, i1, i2, i3);
     }
 
     public IEnumerator SwapObject(Vector3 referencePos, OSLibObject obj, GameObject selected, int i0, int i1, int i2, int i3, bool b)
     {
-        throw new NotImplementedException();
+        Destroy(selected);
+        // The old object is gone at the end of the frame, so the count stays the same.
+        yield return null;
+        Place(obj, referencePos, i0, i1, i2, i3);
+    }
+
+    // Creates the object under the montage root, selects it and reports the new count.
+    private void Place(OSLibObject obj, Vector3 position, int i0, int i1, int i2, int i3)
+    {
+        var go = new GameObject(obj.GetText("en"));
+        go.transform.SetParent(objectsRoot, false);
+        go.transform.position = position;
+        var data = go.AddComponent<ObjData>();
+        data.ObjectModel = obj;
+        data.SelTyp = i0;
+        data.SelFab1 = i1;
+        data.SelFab2 = i2;
+        data.SelObj = i3;
+        go.AddComponent<ObjBehav>();
+        PC.objObjInteraction.SetSelected(go, true);
+        OnNumberOfInstantiatedObjectChange?.Invoke(objectsRoot.childCount);
     }
 }

@@ -27,9 +27,10 @@ public class ObjInteraction : MonoBehaviour
         PC.objObjInteraction = this;
     }
 
+    // b: select obj, or clear the selection.
     public void SetSelected(GameObject obj, bool b)
     {
-        throw new NotImplementedException();
+        SelectedObject = b ? obj : null;
     }
 
     public void SelectAll()
@@ -47,9 +48,14 @@ public class ObjInteraction : MonoBehaviour
         throw new NotImplementedException();
     }
 
+    // A swap puts the new object where the selected one stands.
     public void SwappingMode(bool on)
     {
-        throw new NotImplementedException();
+        IsSwapping = on;
+        if (on)
+        {
+            ReferenceObjectPos = SelectedObject.transform.position;
+        }
     }
 
     public void copyObj()

@@ -1,4 +1,3 @@
-using System;
 using RentaRa.UI.Montage;
 using UnityEngine;
 
@@ -14,13 +13,16 @@ namespace RentaRa.Managers
         [SerializeField] private CanvasMontage canvasMontage;
         public GridControl gridControl;
         public ObjInstanciation objInstanciation;
+        [SerializeField] private GameObject avatar;
+        [SerializeField] private GameObject destroyParticles;
 
         public CanvasMontage CanvasMontage => canvasMontage;
 
+        // The human figure shown beside the objects for scale.
         public bool DisplayAvatar
         {
-            get => throw new NotImplementedException();
-            set => throw new NotImplementedException();
+            get => avatar.activeSelf;
+            set => avatar.SetActive(value);
         }
 
         private void Awake()
@@ -28,9 +30,11 @@ namespace RentaRa.Managers
             Instance = this;
         }
 
+        // The particle effect plays each time its object is enabled.
         public void PlayDestroyParticles()
         {
-            throw new NotImplementedException();
+            destroyParticles.SetActive(false);
+            destroyParticles.SetActive(true);
         }
     }
 }

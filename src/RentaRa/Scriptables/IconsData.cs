@@ -1,4 +1,3 @@
-using System;
 using UnityEngine;
 
 namespace RentaRa.Scriptables
@@ -8,9 +7,17 @@ namespace RentaRa.Scriptables
     /// </summary>
     public class IconsData : ScriptableObject
     {
+        private Sprite _blankIcon;
+
+        // No icon art ships: every label gets the same blank sprite.
         public Sprite GetSpriteWithType(string iconLabel)
         {
-            throw new NotImplementedException();
+            if (_blankIcon == null)
+            {
+                _blankIcon = Sprite.Create(new Texture2D(4, 4), new Rect(0, 0, 4, 4), new Vector2(0.5f, 0.5f));
+            }
+
+            return _blankIcon;
         }
     }
 }

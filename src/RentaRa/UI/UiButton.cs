@@ -1,4 +1,3 @@
-using System;
 using UnityEngine;
 using UnityEngine.UI;
 
@@ -15,7 +14,7 @@ namespace RentaRa.UI
 
         public void MarkButtonInteractable(bool interactable)
         {
-            throw new NotImplementedException();
+            button.interactable = interactable;
         }
     }
 }

@@ -340,7 +340,7 @@ namespace UnityEngine
         public void SetInsetAndSizeFromParentEdge(int edge, float inset, float size)
         {
             int axis = edge == 2 || edge == 3 ? 1 : 0;
-            bool end = edge == 1 || edge == 3;
+            bool end = edge == 1 || edge == 2; // Unity's edges: Left, Right, Top, Bottom
             Vector2 amin = _anchorMin, amax = _anchorMax;
             amin[axis] = end ? 1 : 0;
             amax[axis] = end ? 1 : 0;

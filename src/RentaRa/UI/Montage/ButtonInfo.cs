@@ -1,5 +1,5 @@
-using System;
 using System.Collections.Generic;
+using TMPro;
 using UnityEngine;
 using UnityEngine.UI;
 
@@ -11,38 +11,46 @@ namespace RentaRa.UI.Montage
     public class ButtonInfo : MonoBehaviour
     {
         [SerializeField] private Button button;
+        [SerializeField] private TMP_Text label;
+        [SerializeField] private Image icon;
+        [SerializeField] private Transform arrow;
+        [SerializeField] private GameObject selectedFrame;
 
         public Button Button => button;
 
         public void SetInfo(string text)
         {
-            throw new NotImplementedException();
+            label.text = text;
+            // Named after its label, so a user can click it by name.
+            name = text;
         }
 
         public void SetInfo(string text, Sprite icon)
         {
-            throw new NotImplementedException();
+            SetInfo(text);
+            this.icon.sprite = icon;
         }
 
-        // indexes: the library path of the button's item.
+        // indexes: the library path of the button's item; nothing reads it back.
         public void SetInfo(string text, List<int> indexes)
         {
-            throw new NotImplementedException();
+            SetInfo(text);
         }
 
         public string GetText()
         {
-            throw new NotImplementedException();
+            return label.text;
         }
 
         public void SetSelectedState(bool isSelected)
         {
-            throw new NotImplementedException();
+            selectedFrame.SetActive(isSelected);
         }
 
+        // The arrow points down while the button's menu is open.
         public void RotateIcon(bool isOpened)
         {
-            throw new NotImplementedException();
+            arrow.localEulerAngles = new Vector3(0, 0, isOpened ? -90 : 0);
         }
     }
 }

@@ -1,5 +1,5 @@
-using System;
 using UnityEngine;
+using UnityEngine.UI;
 
 namespace RentaRa.UI.Montage
 {
@@ -15,6 +15,8 @@ namespace RentaRa.UI.Montage
         [SerializeField] private ObjectManipulationPanel objectManipulationPanel;
         [SerializeField] private ConfigurationMenu configurationMenu;
         [SerializeField] private PergolaDesigner pergolaDesigner;
+        [SerializeField] private Button leftMenuButton;
+        [SerializeField] private GameObject buttonsHolder;
 
         public LeftMenuHolderMontage LeftMenuHolderMontage => leftMenuHolderMontage;
 
@@ -30,19 +32,30 @@ namespace RentaRa.UI.Montage
 
         public PergolaDesigner PergolaDesigner => pergolaDesigner;
 
+        // The left menu button opens the library and stays disabled until it hides.
+        private void Start()
+        {
+            leftMenuButton.onClick.AddListener(() =>
+            {
+                leftMenuHolderMontage.SetVisibility(true);
+                DisableLeftMenuButton();
+            });
+        }
+
         public void HideLeftMenu()
         {
-            throw new NotImplementedException();
+            leftMenuHolderMontage.SetVisibility(false);
+            leftMenuButton.interactable = true;
         }
 
         public void DisableLeftMenuButton()
         {
-            throw new NotImplementedException();
+            leftMenuButton.interactable = false;
         }
 
         public void HideButtonsHolder()
         {
-            throw new NotImplementedException();
+            buttonsHolder.SetActive(false);
         }
     }
 }

@@ -1,5 +1,7 @@
-using System;
 using System.Collections.Generic;
+using System.IO;
+using UnityEngine;
+using UnityEngine.UI;
 
 namespace RentaRa.UI.Montage
 {
@@ -8,14 +10,20 @@ namespace RentaRa.UI.Montage
     /// </summary>
     public class CustomPoolObjectHolder : ObjectHolder
     {
+        [SerializeField] private Button deleteButton;
+
         private string _filePath;
 
         // The pool's save file.
         public string FilePath => _filePath;
 
+        // A click places the free shape pool; the save file's name is the pool's name.
         public void SetUp(OSLibObject oSLibObject, List<int> indexesList, ObjectsMenuMontage menu, string lang, string filePath)
         {
-            throw new NotImplementedException();
+            SetUp(oSLibObject, indexesList, lang);
+            _filePath = filePath;
+            nameText.text = name = Path.GetFileNameWithoutExtension(filePath);
+            deleteButton.onClick.AddListener(() => menu.DeleteCustomPool(this));
         }
     }
 }

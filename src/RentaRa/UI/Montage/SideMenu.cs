@@ -1,4 +1,4 @@
-using System;
+using DG.Tweening;
 using RentaRa.Scriptables;
 using UnityEngine;
 using UnityEngine.UI;
@@ -23,17 +23,24 @@ namespace RentaRa.UI.Montage
 
         public virtual void Open()
         {
-            throw new NotImplementedException();
+            _menuOpened = true;
+            canvasGroup.DOFade(1, settings.AnimeTime);
+            canvasGroup.interactable = true;
+            DOTween.To(() => layoutElement.preferredHeight, x => layoutElement.preferredHeight = x, _size, settings.AnimeTime);
         }
 
         public virtual void Close()
         {
-            throw new NotImplementedException();
+            _menuOpened = false;
+            canvasGroup.DOFade(0, settings.AnimeTime / 2);
+            canvasGroup.interactable = false;
+            DOTween.To(() => layoutElement.preferredHeight, x => layoutElement.preferredHeight = x, 0, settings.AnimeTime);
         }
 
+        // One row of SideButtonSize a shown button.
         public virtual void RefreshSizes()
         {
-            throw new NotImplementedException();
+            _size = GetComponentsInChildren<Button>().Length * settings.SideButtonSize;
         }
     }
 }
