@@ -41,7 +41,15 @@ namespace UnityEngine
 
         internal static void AddRoot(Transform t) => Roots.Add(t);
 
-        internal static int RootIndex(Transform t) => Roots.IndexOf(t);
+        internal static int RootIndex(Transform t) => Roots.FindIndex(x => ReferenceEquals(x, t));
+
+        // Takes a transform out of its parent's children or the roots (by reference: destroyed objects all equal null).
+        internal static void Detach(Transform t)
+        {
+            var list = t._parent != null ? t._parent._children : Roots;
+            int i = list.FindIndex(x => ReferenceEquals(x, t));
+            if (i >= 0) list.RemoveAt(i);
+        }
 
         internal static IEnumerable<GameObject> SceneObjects()
         {
@@ -58,8 +66,7 @@ namespace UnityEngine
         // Moves a transform under another one; its stored local values stay as they are.
         internal static void Reparent(Transform t, Transform p)
         {
-            if (t._parent != null) t._parent._children.Remove(t);
-            else Roots.Remove(t);
+            Detach(t);
             t._parent = p;
             if (p != null) p._children.Add(t);
             else if (!t.gameObject._isAsset) Roots.Add(t);
@@ -406,8 +413,7 @@ namespace UnityEngine
                 case GameObject go:
                     DestroyTree(go);
                     var t = go.transform;
-                    if (t._parent != null) t._parent._children.Remove(t);
-                    else Roots.Remove(t);
+                    Detach(t);
                     break;
                 case Transform _:
                     Debug.LogError("Destroying the transform component is not permitted; destroy the GameObject instead.");
@@ -634,8 +640,7 @@ namespace UnityEngine
         public static T MakePrefab<T>(T obj) where T : Object
         {
             var go = obj is GameObject g ? g : ((Component)(Object)obj).gameObject;
-            if (go.transform._parent != null) go.transform._parent._children.Remove(go.transform);
-            else Engine.Roots.Remove(go.transform);
+            Engine.Detach(go.transform);
             go.transform._parent = null;
             MarkAsset(go);
             return obj;

@@ -96,7 +96,7 @@ namespace UnityEngine
 
         public Transform GetChild(int index) => _children[index];
 
-        public int GetSiblingIndex() => _parent != null ? _parent._children.IndexOf(this) : Engine.RootIndex(this);
+        public int GetSiblingIndex() => _parent != null ? _parent._children.FindIndex(x => ReferenceEquals(x, this)) : Engine.RootIndex(this);
 
         public void SetSiblingIndex(int index)
         {
