@@ -1,4 +1,3 @@
-using System;
 using UnityEngine;
 
 /// <summary>
@@ -6,8 +5,10 @@ using UnityEngine;
 /// </summary>
 public class DP2_MapController : MonoBehaviour
 {
+    [SerializeField] private RectTransform mapRect;
+
     public void ResetSize()
     {
-        throw new NotImplementedException();
+        mapRect.localScale = Vector3.one;
     }
 }

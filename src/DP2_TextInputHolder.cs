@@ -1,4 +1,4 @@
-using System;
+using TMPro;
 using UnityEngine;
 
 /// <summary>
@@ -6,23 +6,34 @@ using UnityEngine;
 /// </summary>
 public class DP2_TextInputHolder : MonoBehaviour
 {
-    public void SetInputFieldValue(string value)
+    [SerializeField] private TMP_InputField floatingTextInput;
+    [SerializeField] private TMP_InputField bottomTextInput;
+    [SerializeField] private TMP_Text bottomText;
+
+    private void Start()
     {
-        throw new NotImplementedException();
+        bottomTextInput.onValueChanged.AddListener(value => bottomText.text = value);
     }
 
+    public void SetInputFieldValue(string value)
+    {
+        floatingTextInput.text = value;
+    }
+
+    // Not notified, so the text shape that loses the selection keeps its text.
     public void ClearFloatingTextInput()
     {
-        throw new NotImplementedException();
+        floatingTextInput.SetTextWithoutNotify("");
     }
 
     public string GetBottomText()
     {
-        throw new NotImplementedException();
+        return bottomTextInput.text;
     }
 
     public void SetBottomInputFieldValue(string value)
     {
-        throw new NotImplementedException();
+        bottomTextInput.text = value;
+        bottomText.text = value;
     }
 }

@@ -1,3 +1,4 @@
+using RentaRa.Mode2d.GeoLocation;
 using UnityEngine;
 
 /// <summary>
@@ -5,4 +6,13 @@ using UnityEngine;
 /// </summary>
 public class MeterSizeIndicator : MonoBehaviour
 {
+    [SerializeField] private RectTransform bar;
+    [SerializeField] private float meters = 10f;
+
+    // The bar is as long as its metres at the DP2 scale, converted as the shapes measure.
+    private void OnEnable()
+    {
+        float scale = Tab_DP2.Instance.HundredValue / (GeoLocationView.Instance.GetDp2DropDownValue() / 100f);
+        bar.sizeDelta = new Vector2(meters * scale / 0.99f, bar.sizeDelta.y);
+    }
 }

@@ -1,5 +1,6 @@
 using System;
 using UnityEngine;
+using UnityEngine.UI;
 
 /// <summary>
 /// Leaves Mode 2D.
@@ -7,4 +8,9 @@ using UnityEngine;
 public class QuitButtonController : MonoBehaviour
 {
     public static Action OnQuitMode2D;
+
+    private void Start()
+    {
+        GetComponent<Button>().onClick.AddListener(() => OnQuitMode2D?.Invoke());
+    }
 }

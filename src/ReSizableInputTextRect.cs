@@ -1,10 +1,11 @@
 using System;
+using RentaRa.Mode2d;
 using UnityEngine;
 
 /// <summary>
 /// A text shape of the DP2 site plan.
 /// </summary>
-public class ReSizableInputTextRect : MonoBehaviour
+public class ReSizableInputTextRect : ShapeDP
 {
     public string GetText()
     {

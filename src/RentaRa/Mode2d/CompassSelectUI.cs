@@ -1,5 +1,6 @@
 using System;
 using UnityEngine;
+using UnityEngine.UI;
 
 namespace RentaRa.Mode2d
 {
@@ -8,6 +9,17 @@ namespace RentaRa.Mode2d
     /// </summary>
     public class CompassSelectUI : MonoBehaviour
     {
+        [SerializeField] private Toggle compassToggle;
+        [SerializeField] private Slider rotationSlider;
+        [SerializeField] private RectTransform compass;
+
+        private (bool isOn, float sliderValue, Vector3 position) _startData;
+
+        private void Awake()
+        {
+            _startData = (compassToggle.isOn, rotationSlider.value, compass.localPosition);
+        }
+
         public (bool isOn, float sliderValue, Vector3 position) GetCompassData()
         {
             throw new NotImplementedException();
@@ -18,9 +30,12 @@ namespace RentaRa.Mode2d
             throw new NotImplementedException();
         }
 
+        // Back to the compass of the page as it opened.
         public void ResetCompass()
         {
-            throw new NotImplementedException();
+            compassToggle.isOn = _startData.isOn;
+            rotationSlider.value = _startData.sliderValue;
+            compass.localPosition = _startData.position;
         }
     }
 }

@@ -1,12 +1,15 @@
-using System;
+using TMPro;
+using UnityEngine;
 
 namespace RentaRa.Mode2d
 {
     public class PointOfViewSelectUI : SelectUiBase
     {
+        [Space, SerializeField] private TMP_InputField nameInput;
+
         public void SetText(string text)
         {
-            throw new NotImplementedException();
+            nameInput.text = text;
         }
     }
 }

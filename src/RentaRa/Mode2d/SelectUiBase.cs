@@ -1,5 +1,8 @@
 using System;
+using System.Collections;
+using System.Globalization;
 using UnityEngine;
+using UnityEngine.UI;
 
 namespace RentaRa.Mode2d
 {
@@ -9,9 +12,14 @@ namespace RentaRa.Mode2d
     public class SelectUiBase : MonoBehaviour
     {
         [SerializeField] private ShapeType shapeType;
+        [SerializeField] private Graphic addButtonGraphic;
+        [SerializeField] private Color flashColor = new Color(1f, 0.75f, 0.2f);
 
         protected bool _isSelected;
         protected bool _isFlashing;
+
+        private Color _addButtonColor;
+        private Coroutine _flashRoutine;
 
         public ShapeType ShapeType => shapeType;
 
@@ -33,17 +41,50 @@ namespace RentaRa.Mode2d
 
         protected void FlashAddButton()
         {
-            throw new NotImplementedException();
+            StopFlashingAddButton();
+            _isFlashing = true;
+            _addButtonColor = addButtonGraphic.color;
+            _flashRoutine = StartCoroutine(FlashRoutine());
+        }
+
+        private IEnumerator FlashRoutine()
+        {
+            while (true)
+            {
+                addButtonGraphic.color = addButtonGraphic.color == flashColor ? _addButtonColor : flashColor;
+                yield return new WaitForSeconds(0.4f);
+            }
         }
 
         public void StopFlashingAddButton()
         {
-            throw new NotImplementedException();
+            if (!_isFlashing)
+                return;
+            _isFlashing = false;
+            StopCoroutine(_flashRoutine);
+            addButtonGraphic.color = _addButtonColor;
+        }
+
+        // A typed number, with a comma or a dot.
+        protected static bool TryParseValue(string value, out float result)
+        {
+            return float.TryParse(value.Replace(',', '.'), NumberStyles.Float, CultureInfo.InvariantCulture, out result);
+        }
+
+        /// <summary>
+        /// A typed size acts on the selected shape only while this panel is selected.
+        /// </summary>
+        protected void ApplyToSelectedShape(string value, Action<StandardShape, float> apply)
+        {
+            if (_isSelected && TryParseValue(value, out float result))
+            {
+                apply(Tab_DP2.Instance.GetSelectedShape().GetComponent<StandardShape>(), result);
+            }
         }
 
         public void ResetDefaultColor()
         {
-            throw new NotImplementedException();
+            GetComponentInChildren<ShapesColorInputs>(true).ResetDefaultColor();
         }
     }
 }

@@ -258,7 +258,9 @@ namespace RentaRa.Mode2d
             // from the parent's position moves to 60 along the same direction.
             float scaleFactor = newScale / _lastScale;
 
-            rectTransform.sizeDelta = new Vector2(rectTransform.sizeDelta.x * scaleFactor, rectTransform.sizeDelta.y * scaleFactor);
+            // The drawn shape is the image holder, with the handle holder kept on it.
+            shapeImageHolder.sizeDelta = pointsHandlesHolder.sizeDelta = shapeImageHolder.sizeDelta * scaleFactor;
+            shapeImageHolder.anchoredPosition = pointsHandlesHolder.anchoredPosition = shapeImageHolder.anchoredPosition * scaleFactor;
             
             // The shape's position is scaled about the parent's world position, so the shapes on
             // the map keep their layout relative to each other.

@@ -160,13 +160,13 @@ namespace UnityEngine.EventSystems
             if (s_current == this) s_current = null;
         }
 
-        /// <summary>Every raycaster's hits under the pointer, topmost first (higher canvas sorting order first).</summary>
+        /// <summary>Every raycaster's hits under the pointer, topmost first (higher canvas sorting order, then later drawn, first).</summary>
         public void RaycastAll(PointerEventData eventData, List<RaycastResult> raycastResults)
         {
             raycastResults.Clear();
             var all = new List<RaycastResult>();
             foreach (var r in FindObjectsOfType<BaseRaycaster>()) r.Raycast(eventData, all);
-            raycastResults.AddRange(all.OrderByDescending(x => x.sortingOrder).ThenBy(x => x.index));
+            raycastResults.AddRange(all.OrderByDescending(x => x.sortingOrder).ThenByDescending(x => x.depth).ThenBy(x => x.index));
         }
 
         public bool IsPointerOverGameObject() => _hovered != null;

@@ -96,7 +96,8 @@ namespace UnityEngine.UI
             var cam = eventCamera;
             var hits = new List<(Graphic g, int order)>();
             int order = 0;
-            foreach (var g in GetComponentsInChildren<Graphic>())
+            // Counted over the root canvas, so the depth is the draw order across nested canvases.
+            foreach (var g in canvas.rootCanvas.GetComponentsInChildren<Graphic>())
             {
                 order++;
                 if (!g.raycastTarget || !g.enabled || g.GetComponentInParent<Canvas>() != canvas) continue;

@@ -123,14 +123,27 @@ namespace UnityEngine
     [RequireComponent(typeof(RectTransform))]
     public sealed class Canvas : Behaviour
     {
-        public RenderMode renderMode = RenderMode.ScreenSpaceOverlay;
-        public Camera worldCamera;
+        [SerializeField] RenderMode m_RenderMode = RenderMode.ScreenSpaceOverlay;
+        [SerializeField] Camera m_Camera;
         public float planeDistance = 100f;
         public float scaleFactor = 1f;
         public int sortingOrder;
         public bool overrideSorting;
         public int targetDisplay;
         public bool pixelPerfect;
+
+        // A nested canvas draws with the render mode and camera of its root canvas.
+        public RenderMode renderMode
+        {
+            get => rootCanvas.m_RenderMode;
+            set => m_RenderMode = value;
+        }
+
+        public Camera worldCamera
+        {
+            get => rootCanvas.m_Camera;
+            set => m_Camera = value;
+        }
 
         public bool isRootCanvas => transform.parent == null || transform.parent.GetComponentInParent<Canvas>() == null;
 

@@ -186,7 +186,6 @@ namespace UnityEngine
 
         static void DeactivateTree(GameObject go)
         {
-            if (!go._activeSelf) return;
             foreach (var c in go._components.ToArray())
             {
                 if (c is Behaviour b)
