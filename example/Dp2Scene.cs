@@ -27,7 +27,7 @@ namespace Example
         public static void Build(Transform page, Camera cam, GeoLocationView geo, Mode2D_mapCanvas mapCanvas)
         {
             var pdf = Kit.RawImage("Pdf", page, -560, 0, 700, 990);
-            var pdfCanvas = pdf.Add<Canvas>();
+            var pdfRaycaster = pdf.Add<GraphicRaycaster>();
             var header = Kit.Text("Header", pdf.transform, 0, 445, 660, 90);
             var inner = Kit.Image("PdfInnerRect", pdf.transform, 0, -20, 660, 820);
             inner.Add<RectMask2D>();
@@ -70,13 +70,13 @@ namespace Example
             var line = ShapePanel<LineShapeSelectUi>(page, 2, "Line", ShapeType.Line, pdfInner);
             line.Set("thicknessIF", Kit.Input("LineThickness", line.transform, 0, -30, 100, 30));
             var freeForm = ShapePanel<ShapeSelectUi>(page, 3, "FreeForm", ShapeType.FreeForm, pdfInner);
-            var arrow = ShapePanel<MeasureArrowSelectUi>(page, 4, "MeasureArrow", ShapeType.MeasureArrow, null);
+            var arrow = ShapePanel<MeasureArrowSelectUi>(page, 4, "MeasureArrow", ShapeType.MeasureArrow, pdfInner);
             arrow.Set("sizeInput", Kit.Input("MeasureArrowSize", arrow.transform, 0, -30, 100, 30))
                 .Set("autoSizeToggle", Kit.Toggle("MeasureArrowAutoSize", arrow.transform, 90, -30, 30, 30));
             var text = ShapePanel<ShapeSelectUi>(page, 5, "Text", ShapeType.Text, pdfInner);
             var textHolder = text.Add<DP2_TextInputHolder>().Set("floatingTextInput", Kit.Input("TextInput", text.transform, 60, -30, 300, 30))
                 .Set("bottomTextInput", Kit.Input("BottomTextInput", page, 650, -420, 540, 40)).Set("bottomText", bottomText);
-            var pointOfView = ShapePanel<PointOfViewSelectUI>(page, 6, "PointOfView", ShapeType.PointOfView, null);
+            var pointOfView = ShapePanel<PointOfViewSelectUI>(page, 6, "PointOfView", ShapeType.PointOfView, pdfInner);
             pointOfView.Set("nameInput", Kit.Input("PointOfViewName", pointOfView.transform, 60, -30, 300, 30));
 
             var compassPanel = Kit.Image("CompassPanel", page, 650, -140, 540, 120, Panel);
@@ -95,7 +95,7 @@ namespace Example
                 .Set("geoMapUiController", Kit.Find<GeoMapUiController>()).Set("headerText", header).Set("geoLocationView", geo)
                 .Set("bgImageToggle", bgToggle).Set("changeImageButton", changeImage).Set("loadPhoto", changeImage.Add<LaodPhoto>())
                 .Set("customRawImage", custom).Set("customRawImageRect", inner.rectTransform)
-                .Set("pdfGraphicRayCaster", pdf.Add<GraphicRaycaster>())
+                .Set("pdfGraphicRayCaster", pdfRaycaster)
                 .Set("shapeSelectUi", new SelectUiBase[] { rect, circle, line, freeForm, arrow, text, pointOfView })
                 .Set("compassSelectUI", compassUi).Set("mouseIconImage", mouseIcon)
                 .Set("addAvailbleIcon", Icon("AddAvailable")).Set("addNotAvailbleIcon", Icon("AddNotAvailable"))
@@ -229,7 +229,7 @@ namespace Example
             var ui = panel.Add<T>().Set("shapeType", type).Set("addButtonGraphic", add.targetGraphic);
             if (ui is PointOfViewSelectUI) return ui;
             ui.Set("addButton", add).Set("deleteButton", delete).Set("selectIndicator", indicator);
-            if (pdfInner == null) return ui;
+            if (!(ui is ShapeSelectUi)) return ui;
             var palette = Kit.Ui(name + "Palette", panel, 60, 30, 300, 40);
             var buttons = new List<ShapesColorInputs.ColorButton>();
             for (int i = 0; i < Palette.Length; i++)

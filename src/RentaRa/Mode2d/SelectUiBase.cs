@@ -36,7 +36,7 @@ namespace RentaRa.Mode2d
 
         public virtual void AddShapeProperties(ShapeDP shapeDP)
         {
-            // Only panels with settings of their own (line thickness) give them to a new shape.
+            // Only panels with settings of their own (line thickness, sizes) give them to a new shape.
         }
 
         protected void FlashAddButton()
