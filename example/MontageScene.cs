@@ -43,6 +43,7 @@ namespace Example
                 .Set("objectsMenuMontage", ObjectsMenu(canvas))
                 .Set("leftMenuButton", libraryButton)
                 .Set("buttonsHolder", buttons.gameObject);
+            MontageInteractionScene.Build(root, canvas, canvasMontage);
 
             var gameManager = root.AddComponent<GameManager>();
             gameManager.Set("objLibManager", root.AddComponent<ObjLibManager>());

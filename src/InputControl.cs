@@ -1,4 +1,3 @@
-using System;
 using UnityEngine;
 using Zalnorel.Global;
 
@@ -17,8 +16,12 @@ public class InputControl : MonoBehaviour
         return Input.GetMouseButtonDown(0);
     }
 
+    // The wheel scales; a drag with the right button held moves up and down and turns.
     public void Zoom_n_drag2V_n_rotate2D(out float deltaScale, out float deltaHeight, out float deltaRotation)
     {
-        throw new NotImplementedException();
+        bool drag = Input.GetMouseButton(1);
+        deltaScale = Input.GetAxis("Mouse ScrollWheel");
+        deltaHeight = drag ? Input.GetAxis("Mouse Y") : 0f;
+        deltaRotation = drag ? Input.GetAxis("Mouse X") : 0f;
     }
 }

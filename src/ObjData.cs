@@ -1,3 +1,4 @@
+using System.Collections.Generic;
 using UnityEngine;
 
 /// <summary>
@@ -12,4 +13,7 @@ public class ObjData : MonoBehaviour
     public int SelFab1;
     public int SelFab2;
     public int SelObj;
+
+    // The choice made for each module type of the catalogue object (its place in the strip), -1 for none.
+    public List<int> Choices = new List<int>();
 }

@@ -48,6 +48,8 @@ public class ObjInstanciation : MonoBehaviour
         data.SelFab2 = i2;
         data.SelObj = i3;
         go.AddComponent<ObjBehav>();
+        // No model ships: a unit box stands for the object when it is picked.
+        go.AddComponent<BoxCollider>();
         PC.objObjInteraction.SetSelected(go, true);
         OnNumberOfInstantiatedObjectChange?.Invoke(objectsRoot.childCount);
     }

@@ -1,6 +1,8 @@
-using System;
 using System.Collections.Generic;
+using System.Linq;
+using RentaRa.Managers;
 using UnityEngine;
+using UnityEngine.EventSystems;
 using Zalnorel.Global;
 
 /// <summary>
@@ -10,11 +12,13 @@ public class ObjInteraction : MonoBehaviour
 {
     public bool isSwappingLastState;
 
-    public bool Active { get; set; }
+    // Off while another tool (the eraser) takes the clicks.
+    public bool Active { get; set; } = true;
 
     public bool IsSwapping { get; set; }
 
-    public bool IsConfiguring { get; private set; }
+    // On while the objects strip shows the colours, textures or materials of the selected object.
+    public bool IsConfiguring { get; set; }
 
     public GameObject SelectedObject { get; private set; }
 
@@ -27,25 +31,52 @@ public class ObjInteraction : MonoBehaviour
         PC.objObjInteraction = this;
     }
 
-    // b: select obj, or clear the selection.
+    // A click in the view, outside the UI, ends configuring; on an object (its collider seen by
+    // the montage camera) it selects it and opens the interaction menu, elsewhere it unselects.
+    private void Update()
+    {
+        if (!Active || !PC.In.Click1Down() || EventSystem.current.IsPointerOverGameObject())
+            return;
+        EndConfiguring(true);
+        if (!Physics.Raycast(Camera.main.ScreenPointToRay(Input.mousePosition), out RaycastHit hit))
+        {
+            RemoveSelectedObjects();
+            return;
+        }
+        var obj = hit.collider.gameObject;
+        SetSelected(obj, true);
+        var menu = MontageManager.Instance.CanvasMontage.InteractionMenu;
+        menu.SetIsMultiSelection(false);
+        menu.SetCustomizability(obj.GetComponent<ObjData>().ObjectModel.GetModules().GetStandardModuleList().Count > 0);
+        menu.SetVisibility(true, obj);
+    }
+
+    // b: select obj, or clear the selection and end configuring; either ends a multi-selection.
     public void SetSelected(GameObject obj, bool b)
     {
+        ObjsSelection.Clear();
         SelectedObject = b ? obj : null;
+        if (!b)
+        {
+            EndConfiguring(false);
+        }
     }
 
     public void SelectAll()
     {
-        throw new NotImplementedException();
+        SetSelected(null, false);
+        ObjsSelection.AddRange(FindObjectsOfType<ObjData>().Select(d => d.gameObject));
     }
 
     public void RemoveSelectedObjects()
     {
-        throw new NotImplementedException();
+        SetSelected(null, false);
     }
 
+    // The object the menus act on next (new, replace).
     public void InitObjectFunctionsReferences(GameObject obj)
     {
-        throw new NotImplementedException();
+        ReferenceObjectPos = obj.transform.position;
     }
 
     // A swap puts the new object where the selected one stands.
@@ -58,28 +89,67 @@ public class ObjInteraction : MonoBehaviour
         }
     }
 
+    // Each selected object gets a copy on its right, with the same catalogue object and choices;
+    // a single copy becomes the selection.
     public void copyObj()
     {
-        throw new NotImplementedException();
+        GameObject copy = null;
+        foreach (var obj in Selection())
+        {
+            copy = Instantiate(obj, obj.transform.parent);
+            copy.transform.position += Vector3.right * obj.GetComponent<Collider>().bounds.size.x;
+            copy.GetComponent<ObjData>().ObjectModel = obj.GetComponent<ObjData>().ObjectModel;
+        }
+        if (SelectedObject != null)
+        {
+            SelectedObject = copy;
+        }
+        PC.objObjInstanciation.OnNumberOfInstantiatedObjectChange?.Invoke(FindObjectsOfType<ObjData>().Length);
     }
 
     public void LockObject(bool isLocked)
     {
-        throw new NotImplementedException();
+        foreach (var obj in Selection())
+        {
+            obj.GetComponent<ObjBehav>().Lock = isLocked;
+        }
     }
 
+    // Back to the catalogue object as placed: no colour, texture or material chosen.
     public void ReInitObject()
     {
-        throw new NotImplementedException();
+        foreach (var obj in Selection())
+        {
+            obj.GetComponent<ObjData>().Choices.Clear();
+        }
     }
 
+    // b: keep the configuration menu; the strip of choices closes.
     public void EndConfiguring(bool b)
     {
-        throw new NotImplementedException();
+        var canvas = MontageManager.Instance.CanvasMontage;
+        if (IsConfiguring && canvas.ObjectsMenuMontage.IsOpened())
+        {
+            canvas.ObjectsMenuMontage.Close();
+        }
+        IsConfiguring = false;
+        if (!b)
+        {
+            canvas.ConfigurationMenu.SetVisibility(false);
+        }
     }
 
     public void FireDeleteObject()
     {
-        throw new NotImplementedException();
+        var deleted = Selection();
+        deleted.ForEach(Destroy);
+        RemoveSelectedObjects();
+        // Destroyed objects go at the end of the frame.
+        PC.objObjInstanciation.OnNumberOfInstantiatedObjectChange?.Invoke(FindObjectsOfType<ObjData>().Length - deleted.Count);
+    }
+
+    private List<GameObject> Selection()
+    {
+        return SelectedObject != null ? new List<GameObject> { SelectedObject } : new List<GameObject>(ObjsSelection);
     }
 }

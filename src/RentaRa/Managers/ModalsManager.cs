@@ -1,6 +1,8 @@
 using System;
 using RentaRa.UI;
+using TMPro;
 using UnityEngine;
+using UnityEngine.UI;
 
 namespace RentaRa.Managers
 {
@@ -11,6 +13,15 @@ namespace RentaRa.Managers
     {
         public static ModalsManager Instance;
 
+        [SerializeField] private ModalBase infoModal;
+        [SerializeField] private TMP_Text infoTitleText;
+        [SerializeField] private TMP_Text infoMessageText;
+
+        [Space, SerializeField] private ModalBase confirmCancelModal;
+        [SerializeField] private TMP_Text confirmTitleText;
+        [SerializeField] private TMP_Text confirmMessageText;
+        [SerializeField] private Button confirmButton;
+
         private void Awake()
         {
             Instance = this;
@@ -18,12 +29,23 @@ namespace RentaRa.Managers
 
         public void ShowInfoModal(string title, string message)
         {
-            throw new NotImplementedException();
+            infoTitleText.text = title;
+            infoMessageText.text = message;
+            infoModal.Show();
         }
 
+        // Confirm closes the modal, then runs onConfirm; the modal's close button cancels.
         public void ShowConfirmCancelModal(string title, string message, Action onConfirm)
         {
-            throw new NotImplementedException();
+            confirmTitleText.text = title;
+            confirmMessageText.text = message;
+            confirmButton.onClick.RemoveAllListeners();
+            confirmButton.onClick.AddListener(() =>
+            {
+                confirmCancelModal.Close();
+                onConfirm();
+            });
+            confirmCancelModal.Show();
         }
 
         public void ShowExplorerModal(ExplorerSaveItemType type)

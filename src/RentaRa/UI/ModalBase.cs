@@ -1,26 +1,26 @@
-using System;
 using UnityEngine;
 
 namespace RentaRa.UI
 {
     /// <summary>
-    /// Base of the modal windows.
+    /// Base of the modal windows: a panel shown over the screen until it is closed.
     /// </summary>
     public class ModalBase : MonoBehaviour
     {
+        // Nothing to set up here; modals with their own controls wire them.
         protected virtual void Start()
         {
-            throw new NotImplementedException();
         }
 
         public virtual void Show()
         {
-            throw new NotImplementedException();
+            gameObject.SetActive(true);
+            transform.SetAsLastSibling();
         }
 
         public virtual void Close()
         {
-            throw new NotImplementedException();
+            gameObject.SetActive(false);
         }
     }
 }

@@ -475,6 +475,26 @@ namespace UnityEngine
         public void Encapsulate(Vector3 p) => SetMinMax(Vector3.Min(min, p), Vector3.Max(max, p));
         public void Encapsulate(Bounds b) { Encapsulate(b.min); Encapsulate(b.max); }
         public bool Contains(Vector3 p) => p.x >= min.x && p.x <= max.x && p.y >= min.y && p.y <= max.y && p.z >= min.z && p.z <= max.z;
+
+        /// <summary>Slab test: whether the ray meets the box, and the distance to where it enters (0 from inside).</summary>
+        public bool IntersectRay(Ray ray, out float distance)
+        {
+            float near = 0f, far = float.PositiveInfinity;
+            for (int i = 0; i < 3; i++)
+            {
+                float o = ray.origin[i], d = ray.direction[i], lo = min[i], hi = max[i];
+                if (Math.Abs(d) < 1E-9f)
+                {
+                    if (o < lo || o > hi) { distance = 0f; return false; }
+                    continue;
+                }
+                float t1 = (lo - o) / d, t2 = (hi - o) / d;
+                near = Math.Max(near, Math.Min(t1, t2));
+                far = Math.Min(far, Math.Max(t1, t2));
+            }
+            distance = near;
+            return near <= far;
+        }
         public override string ToString() => $"Center: {_center}, Extents: {_extents}";
     }
 

@@ -1,6 +1,7 @@
 // Stand-in for Unity's renderers and 2D physics (UnityEngine core and Physics2D modules): a
 // LineRenderer keeps its positions and looks; PolygonCollider2D.OverlapPoint and
-// Physics2D.GetRayIntersection test for real against the colliders' polygons.
+// Physics2D.GetRayIntersection test for real against the colliders' polygons. Of 3D physics, box
+// colliders and Physics.Raycast, tested against the boxes' world bounds.
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -38,6 +39,57 @@ namespace UnityEngine
 
     public class MeshRenderer : Renderer
     {
+    }
+
+    public class Collider : Component
+    {
+        public bool enabled = true;
+
+        public virtual Bounds bounds => new Bounds(transform.position, Vector3.zero);
+    }
+
+    public class BoxCollider : Collider
+    {
+        public Vector3 center;
+        public Vector3 size = Vector3.one;
+
+        // The world box around the eight corners of the local box.
+        public override Bounds bounds
+        {
+            get
+            {
+                var b = new Bounds(transform.TransformPoint(center), Vector3.zero);
+                for (int i = 0; i < 8; i++)
+                {
+                    var corner = new Vector3((i & 1) == 0 ? -0.5f : 0.5f, (i & 2) == 0 ? -0.5f : 0.5f, (i & 4) == 0 ? -0.5f : 0.5f);
+                    b.Encapsulate(transform.TransformPoint(center + Vector3.Scale(corner, size)));
+                }
+                return b;
+            }
+        }
+    }
+
+    public struct RaycastHit
+    {
+        public Collider collider { get; set; }
+        public Vector3 point { get; set; }
+        public float distance { get; set; }
+        public Transform transform => collider != null ? collider.transform : null;
+    }
+
+    public static class Physics
+    {
+        /// <summary>The nearest enabled collider of an active object that the ray meets.</summary>
+        public static bool Raycast(Ray ray, out RaycastHit hitInfo, float maxDistance = float.PositiveInfinity)
+        {
+            hitInfo = default;
+            foreach (var c in Object.FindObjectsOfType<Collider>())
+            {
+                if (!c.enabled || !c.bounds.IntersectRay(ray, out float d) || d > maxDistance) continue;
+                if (hitInfo.collider == null || d < hitInfo.distance) hitInfo = new RaycastHit { collider = c, distance = d, point = ray.GetPoint(d) };
+            }
+            return hitInfo.collider != null;
+        }
     }
 
     public sealed class LineRenderer : Renderer

@@ -31,7 +31,7 @@ namespace RentaRa.UI.Montage
 
         public void Close()
         {
-            throw new NotImplementedException();
+            gameObject.SetActive(false);
         }
 
         public void SetTitleName(string title)
@@ -44,9 +44,10 @@ namespace RentaRa.UI.Montage
             throw new NotImplementedException();
         }
 
+        // The one sliders mode there is serves the light, not a selection of objects: the panel closes.
         public void CheckWhichModeToActivate()
         {
-            throw new NotImplementedException();
+            Close();
         }
     }
 }

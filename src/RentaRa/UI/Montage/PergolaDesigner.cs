@@ -1,18 +1,20 @@
-using System;
 using UnityEngine;
 
 namespace RentaRa.UI.Montage
 {
+    /// <summary>
+    /// The pergola designer panel, shown over the montage.
+    /// </summary>
     public class PergolaDesigner : MonoBehaviour
     {
         public bool IsOpened()
         {
-            throw new NotImplementedException();
+            return gameObject.activeSelf;
         }
 
         public void SetVisibility(bool visible)
         {
-            throw new NotImplementedException();
+            gameObject.SetActive(visible);
         }
     }
 }
