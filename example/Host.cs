@@ -203,6 +203,8 @@ namespace Example
             if (input != null) sb.Append($" input=\"{input.text}\"");
             else if (go.GetComponent<TMP_Text>() is TMP_Text text) sb.Append($" text=\"{text.text.Replace("\r", "").Replace("\n", "\\n")}\"");
             if (go.GetComponent<Graphic>() is Graphic g && !(g is TMP_Text)) sb.Append($" color={g.color}");
+            if (go.GetComponent<Image>() is Image img && !string.IsNullOrEmpty(img.sprite?.name)) sb.Append($" sprite={img.sprite.name}");
+            if (go.GetComponent<Light>() is Light light) sb.Append($" intensity={light.intensity.ToString("0.##", Inv)} rotation={t.eulerAngles.ToString("F0")}");
             if (go.GetComponent<RawImage>() is RawImage raw && raw.texture != null) sb.Append($" texture={raw.texture.width}x{raw.texture.height}");
             if (go.GetComponent<Toggle>() is Toggle toggle) sb.Append($" isOn={toggle.isOn}");
             if (go.GetComponent<Slider>() is Slider slider) sb.Append($" value={slider.value.ToString("0.###", Inv)}");

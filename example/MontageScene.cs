@@ -57,6 +57,7 @@ namespace Example
                 .Set("objInstanciation", instanciation)
                 .Set("avatar", avatar)
                 .Set("destroyParticles", particles);
+            MontageMenusScene.Build(root);
             return root;
         }
 

@@ -17,8 +17,11 @@ public class InputControl : MonoBehaviour
         return Input.GetMouseButtonDown(0);
     }
 
+    // The mouse wheel zooms; the two-finger drag and rotation have no mouse gesture.
     public void Zoom_n_drag2V_n_rotate2D(out float deltaScale, out float deltaHeight, out float deltaRotation)
     {
-        throw new NotImplementedException();
+        deltaScale = Input.GetAxis("Mouse ScrollWheel");
+        deltaHeight = 0f;
+        deltaRotation = 0f;
     }
 }

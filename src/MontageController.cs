@@ -1,6 +1,7 @@
 using System;
 using System.Collections;
 using UnityEngine;
+using UnityEngine.UI;
 using Zalnorel.Global;
 
 /// <summary>
@@ -10,11 +11,14 @@ public class MontageController : MonoBehaviour
 {
     public static MontageSM sm;
 
+    [SerializeField] private RawImage background;
+
     public bool IsLoadingObjects { get; private set; }
 
     private void Awake()
     {
         PC.objMontage = this;
+        sm = new MontageSM(background);
     }
 
     public MontageSM GetSM()

@@ -1,9 +1,11 @@
-using System;
 using UnityEngine;
 using Zalnorel.Global;
 
 public class SceneControl : MonoBehaviour
 {
+    // Set by GyroControl once the camera's pitch and roll come from the gyroscope.
+    private bool _liph;
+
     private void Awake()
     {
         PC.objSceneControl = this;
@@ -11,6 +13,6 @@ public class SceneControl : MonoBehaviour
 
     public void setLIPH(bool value)
     {
-        throw new NotImplementedException();
+        _liph = value;
     }
 }

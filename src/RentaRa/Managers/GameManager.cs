@@ -1,4 +1,4 @@
-using System;
+using System.IO;
 using UnityEngine;
 
 namespace RentaRa.Managers
@@ -16,10 +16,16 @@ namespace RentaRa.Managers
             Instance = this;
         }
 
-        // Loads a photo file as the montage background.
+        // Loads a photo file (PNG or JPEG) as the montage background; another file changes nothing.
         public void LoadImageFromPath(string path)
         {
-            throw new NotImplementedException();
+            var photo = new Texture2D(2, 2);
+            if (!File.Exists(path) || !photo.LoadImage(File.ReadAllBytes(path)))
+            {
+                Debug.LogError("Couldn't load image " + path);
+                return;
+            }
+            MontageController.sm.SetBackground(photo);
         }
     }
 }

@@ -1,4 +1,3 @@
-using System;
 using UnityEngine;
 
 namespace RentaRa.Managers
@@ -8,9 +7,11 @@ namespace RentaRa.Managers
     /// </summary>
     public class GridControl : MonoBehaviour
     {
+        [SerializeField] private GameObject grid;
+
         public void ChangeGridVisibility(bool visible)
         {
-            throw new NotImplementedException();
+            grid.SetActive(visible);
         }
     }
 }

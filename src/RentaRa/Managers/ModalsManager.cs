@@ -11,6 +11,8 @@ namespace RentaRa.Managers
     {
         public static ModalsManager Instance;
 
+        [SerializeField] private PickLibraryPhotoModal pickLibraryPhotoModal;
+
         private void Awake()
         {
             Instance = this;
@@ -33,7 +35,12 @@ namespace RentaRa.Managers
 
         public void ShowModalType(ModalType modalType)
         {
-            throw new NotImplementedException();
+            switch (modalType)
+            {
+                case ModalType.PickLibraryPhotoModal:
+                    pickLibraryPhotoModal.Show();
+                    break;
+            }
         }
     }
 }

@@ -1,13 +1,14 @@
-using System;
+using SFB;
 
 namespace Zalnorel.Tools
 {
     public static class NativePanels
     {
-        // Returns the chosen file's path, or null or empty when cancelled.
+        // Returns the chosen file's path, or null when cancelled.
         public static string OpenFileDialog(string[] extensions)
         {
-            throw new NotImplementedException();
+            var paths = StandaloneFileBrowser.OpenFilePanel("Ouvrir", "", new[] { new ExtensionFilter("", extensions) }, false);
+            return paths.Length > 0 ? paths[0] : null;
         }
     }
 }

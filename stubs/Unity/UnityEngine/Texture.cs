@@ -305,8 +305,9 @@ namespace UnityEngine
         public static bool LoadImage(this Texture2D tex, byte[] data, bool markNonReadable)
         {
             if (data == null || data.Length == 0) return false;
-            using var bmp = SKBitmap.Decode(data);
-            if (bmp == null) return false;
+            using var codec = SKCodec.Create(new SKMemoryStream(data));
+            if (codec == null) return false;
+            using var bmp = SKBitmap.Decode(codec);
             using var rgba = bmp.ColorType == SKColorType.Rgba8888 && bmp.AlphaType == SKAlphaType.Unpremul ? bmp.Copy() : ConvertToRgba(bmp);
             tex.CopyFrom(rgba);
             return true;

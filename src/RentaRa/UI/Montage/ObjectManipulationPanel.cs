@@ -1,5 +1,7 @@
 using System;
+using TMPro;
 using UnityEngine;
+using UnityEngine.UI;
 
 namespace RentaRa.UI.Montage
 {
@@ -11,6 +13,12 @@ namespace RentaRa.UI.Montage
         [SerializeField] private SliderController sliderController1;
         [SerializeField] private SliderController sliderController2;
         [SerializeField] private SliderController sliderController3;
+        [SerializeField] private TMP_Text titleText;
+        [SerializeField] private Button closeButton;
+        [SerializeField] private GameObject mainButtons;
+
+        private MenuSlidersMode _slidersMode;
+        private bool _showMainButtonsOnClose;
 
         public SliderController SliderController1 => sliderController1;
 
@@ -18,30 +26,46 @@ namespace RentaRa.UI.Montage
 
         public SliderController SliderController3 => sliderController3;
 
+        // Shows the first sliders only, as many as the mode tells.
         public MenuSlidersMode SlidersMode
         {
-            get => throw new NotImplementedException();
-            set => throw new NotImplementedException();
+            get => _slidersMode;
+            set
+            {
+                _slidersMode = value;
+                sliderController2.gameObject.SetActive(value > MenuSlidersMode.One);
+                sliderController3.gameObject.SetActive((int)value > 1);
+            }
+        }
+
+        private void Start()
+        {
+            closeButton.onClick.AddListener(Close);
         }
 
         public void Open()
         {
-            throw new NotImplementedException();
+            gameObject.SetActive(true);
         }
 
+        // The main buttons come back if the opener asked for them.
         public void Close()
         {
-            throw new NotImplementedException();
+            if (!gameObject.activeSelf)
+                return;
+            gameObject.SetActive(false);
+            if (_showMainButtonsOnClose)
+                mainButtons.SetActive(true);
         }
 
         public void SetTitleName(string title)
         {
-            throw new NotImplementedException();
+            titleText.text = title;
         }
 
         public void SetShowMainButtonsOnClose(bool show)
         {
-            throw new NotImplementedException();
+            _showMainButtonsOnClose = show;
         }
 
         public void CheckWhichModeToActivate()

@@ -125,7 +125,7 @@ namespace RentaRa.UI.Montage
                 {
                     if (!this.deltaScale.Equals(0.0f))
                     {
-                        PC.objLightConfiguration.ChangeLightPower(this.deltaScale / 10f);
+                        PC.objLightConfiguration.ChangeLightPower(PC.objLightConfiguration.LightPower + this.deltaScale / 10f);
                         objectManipulationPanel.SliderController1.SetSliderFromRange(PC.objLightConfiguration.LightPower);
                     }
                     if (!PC.objLightConfiguration.LightPower.Equals(objectManipulationPanel.SliderController1.GetRemappedValue()))
