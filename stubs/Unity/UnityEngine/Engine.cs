@@ -610,8 +610,6 @@ namespace UnityEngine
             Input.Reset();
             PlayerPrefs.DeleteAll();
             Screen.SetResolution(1920, 1080, true);
-            Screen.orientation = ScreenOrientation.LandscapeLeft;
-            SystemInfo.supportsGyroscope = false;
             Application.ResetUrls();
         }
 
