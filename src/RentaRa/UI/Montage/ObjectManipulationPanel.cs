@@ -26,15 +26,15 @@ namespace RentaRa.UI.Montage
 
         public SliderController SliderController3 => sliderController3;
 
-        // Shows the first sliders only, as many as the mode tells.
+        // One shows the first slider only, each further mode one slider more.
         public MenuSlidersMode SlidersMode
         {
             get => _slidersMode;
             set
             {
                 _slidersMode = value;
-                sliderController2.gameObject.SetActive(value > MenuSlidersMode.One);
-                sliderController3.gameObject.SetActive((int)value > 1);
+                sliderController2.gameObject.SetActive((int)value >= 1);
+                sliderController3.gameObject.SetActive((int)value >= 2);
             }
         }
 
