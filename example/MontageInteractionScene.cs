@@ -16,13 +16,9 @@ namespace Example
         {
             var pergola = Kit.Fill("PergolaDesigner", canvas).Add<PergolaDesigner>();
             pergola.gameObject.SetActive(false);
-            // A bare slider panel: its sliders belong to the Atmosphere menu.
-            var manipulation = Kit.Ui("ObjectManipulationPanel", canvas, 0, 20, 600, 150, 0.5f, 0).Add<ObjectManipulationPanel>();
-            manipulation.gameObject.SetActive(false);
             canvasMontage.Set("interactionMenu", InteractionMenu(canvas))
                 .Set("configurationMenu", ConfigurationMenu(canvas))
-                .Set("pergolaDesigner", pergola)
-                .Set("objectManipulationPanel", manipulation);
+                .Set("pergolaDesigner", pergola);
             Modals(root.transform);
         }
 

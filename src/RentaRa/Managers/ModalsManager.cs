@@ -22,6 +22,8 @@ namespace RentaRa.Managers
         [SerializeField] private TMP_Text confirmMessageText;
         [SerializeField] private Button confirmButton;
 
+        [SerializeField] private PickLibraryPhotoModal pickLibraryPhotoModal;
+
         private void Awake()
         {
             Instance = this;
@@ -55,7 +57,12 @@ namespace RentaRa.Managers
 
         public void ShowModalType(ModalType modalType)
         {
-            throw new NotImplementedException();
+            switch (modalType)
+            {
+                case ModalType.PickLibraryPhotoModal:
+                    pickLibraryPhotoModal.Show();
+                    break;
+            }
         }
     }
 }
