@@ -33,6 +33,7 @@ namespace Example
             var mapCanvas = canvas.Add<Mode2D_mapCanvas>().Set("tabButtons", buttons).Set("tabPages", pages);
             var geo = GeoScene.Build(pages[0].transform);
             Dp2Scene.Build(pages[2].transform, cam, geo, mapCanvas);
+            Dp3Scene.Build(pages[3].transform);
             return root;
         }
     }

@@ -6,6 +6,8 @@ using Newtonsoft.Json;
 public class OSLibObject : OSLibEntry
 {
     [JsonProperty] private OSLibModules modules = new OSLibModules();
+    // A pool's sizes in metres; null for objects without them.
+    [JsonProperty] private PoolInfoData size;
 
     public string GetObjectType()
     {
@@ -15,5 +17,10 @@ public class OSLibObject : OSLibEntry
     public OSLibModules GetModules()
     {
         return modules;
+    }
+
+    public PoolInfoData GetSize()
+    {
+        return size;
     }
 }

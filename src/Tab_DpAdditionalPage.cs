@@ -1,4 +1,3 @@
-using System;
 using UnityEngine;
 
 /// <summary>
@@ -6,8 +5,13 @@ using UnityEngine;
 /// </summary>
 public class Tab_DpAdditionalPage : MonoBehaviour
 {
+    [SerializeField] private GameObject[] pages;
+
     public void ViewFirstPage()
     {
-        throw new NotImplementedException();
+        for (int i = 0; i < pages.Length; i++)
+        {
+            pages[i].SetActive(i == 0);
+        }
     }
 }
