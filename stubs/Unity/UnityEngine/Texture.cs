@@ -167,17 +167,21 @@ namespace UnityEngine
 
         public bool Resize(int w, int h) => Reinitialize(w, h);
 
-        /// <summary>Copies pixels of the active render texture (or of a blank screen) into this texture.</summary>
+        /// <summary>Copies pixels of the active render texture (black where there is none) into this texture.</summary>
         public void ReadPixels(Rect source, int destX, int destY)
         {
             var src = RenderTexture.active;
+            int w = (int)source.width, sx = (int)source.x;
             for (int j = 0; j < (int)source.height; j++)
             {
-                for (int i = 0; i < (int)source.width; i++)
+                int sy = (int)source.y + j, dy = destY + j;
+                if (dy < 0 || dy >= _height) continue;
+                for (int i = 0; i < w; i++)
                 {
-                    int sx = (int)source.x + i, sy = (int)source.y + j;
-                    Color c = src != null && sx < src._width && sy < src._height && sx >= 0 && sy >= 0 ? src._pixels[sy * src._width + sx] : Color.black;
-                    SetPixel(destX + i, destY + j, c);
+                    int x = sx + i, dx = destX + i;
+                    if (dx < 0 || dx >= _width) continue;
+                    bool inside = src != null && x >= 0 && sy >= 0 && x < src._width && sy < src._height;
+                    _pixels[dy * _width + dx] = inside ? src._pixels[sy * src._width + x] : Color.black;
                 }
             }
         }
@@ -192,15 +196,19 @@ namespace UnityEngine
             return t;
         }
 
+        // Rows are stored bottom-up, as in Unity; bitmaps are top-down RGBA.
         internal void CopyFrom(SKBitmap bmp)
         {
             Allocate(bmp.Width, bmp.Height);
-            for (int y = 0; y < bmp.Height; y++)
+            var bytes = new byte[bmp.RowBytes * bmp.Height];
+            System.Runtime.InteropServices.Marshal.Copy(bmp.GetPixels(), bytes, 0, bytes.Length);
+            for (int y = 0; y < _height; y++)
             {
-                for (int x = 0; x < bmp.Width; x++)
+                int row = (_height - 1 - y) * bmp.RowBytes;
+                for (int x = 0; x < _width; x++)
                 {
-                    var p = bmp.GetPixel(x, y);
-                    _pixels[(bmp.Height - 1 - y) * _width + x] = new Color(p.Red / 255f, p.Green / 255f, p.Blue / 255f, p.Alpha / 255f);
+                    int i = row + x * 4;
+                    _pixels[y * _width + x] = new Color(bytes[i] / 255f, bytes[i + 1] / 255f, bytes[i + 2] / 255f, bytes[i + 3] / 255f);
                 }
             }
         }
@@ -208,14 +216,21 @@ namespace UnityEngine
         internal SKBitmap ToBitmap()
         {
             var bmp = new SKBitmap(Math.Max(1, _width), Math.Max(1, _height), SKColorType.Rgba8888, SKAlphaType.Unpremul);
+            var bytes = new byte[bmp.RowBytes * bmp.Height];
             for (int y = 0; y < _height; y++)
             {
+                int row = (_height - 1 - y) * bmp.RowBytes;
                 for (int x = 0; x < _width; x++)
                 {
                     Color32 c = _pixels[y * _width + x];
-                    bmp.SetPixel(x, _height - 1 - y, new SKColor(c.r, c.g, c.b, c.a));
+                    int i = row + x * 4;
+                    bytes[i] = c.r;
+                    bytes[i + 1] = c.g;
+                    bytes[i + 2] = c.b;
+                    bytes[i + 3] = c.a;
                 }
             }
+            System.Runtime.InteropServices.Marshal.Copy(bytes, 0, bmp.GetPixels(), bytes.Length);
             return bmp;
         }
     }
