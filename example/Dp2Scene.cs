@@ -81,7 +81,7 @@ namespace Example
 
             var compassPanel = Kit.Image("CompassPanel", page, 650, -140, 540, 120, Panel);
             var compassUi = compassPanel.Add<CompassSelectUI>().Set("compass", compass.rectTransform)
-                .Set("compassToggle", Kit.Toggle("CompassToggle", compassPanel.transform, -200, 0, 30, 30, false))
+                .Set("compassToggle", Kit.Toggle("CompassToggle", compassPanel.transform, -200, 0, 30, 30))
                 .Set("rotationSlider", Kit.Slider("CompassRotation", compassPanel.transform, 60, 0, 300, 20, 0, 360));
             var options = Kit.Image("PageOptions", page, 90, -280, 540, 120, Panel).transform;
             var bgToggle = Kit.Toggle("BgImageToggle", options, -230, 30, 30, 30);
@@ -163,13 +163,9 @@ namespace Example
             var points = Kit.Ui("Points", root, 0, 0, 0, 0);
             var delete = Hidden(Kit.Button("Delete", root, 0, 0, 24, 24, "x"));
             EngineHost.AddPersistentListener(delete.onClick, shape, "OnDeleteButtonPressed");
-            if (isLine)
-            {
-                points.Add<GraphicRaycaster>();
-                delete.Add<GraphicRaycaster>();
-            }
             var deletePoint = Hidden(Kit.Image("DeletePoint", root, 0, 0, 24, 24, Color.red).Add<EventTrigger>());
-            var entry = new EventTrigger.Entry();
+            // On press: selecting the shape again, as the tab does for the press, hides this button before a click.
+            var entry = new EventTrigger.Entry { eventID = EventTriggerType.PointerDown };
             deletePoint.triggers.Add(entry);
             EngineHost.AddPersistentListener(entry.callback, shape, "OnDeletePointButtonPressed");
             shape.Set("shapeType", type).Set("deleteButton", delete).Set("deletePointButton", deletePoint).Set("rectTransform", root)
@@ -186,13 +182,17 @@ namespace Example
             var body = Kit.Image("Body", root, 50, 0, 100, 4, Color.black);
             var left = Kit.Image("LeftArrow", root, 0, 0, 16, 16, Color.black);
             var right = Kit.Image("RightArrow", root, 100, 0, 16, 16, Color.black);
-            var label = Kit.Text("Length", root, 50, 16, 100, 20);
+            var label = Kit.Text("Length", body.transform, 0, 14, 100, 20);
             var delete = Hidden(Kit.Button("Delete", root, 50, 48, 24, 24, "x"));
-            delete.Add<GraphicRaycaster>();
             EngineHost.AddPersistentListener(delete.onClick, shape, "OnDeleteButtonPressed");
+            // The parts draw with the mask material, clipped to the page; the label can swap to its normal one.
+            var mask = new Material(Shader.Find("UI/RectMask")) { name = "RectMask" };
+            foreach (var g in new Graphic[] { body, left, right, label }) g.material = mask;
             var masks = new List<UIRendererRectMask>();
             foreach (var g in new Graphic[] { body, left, right }) masks.Add(g.Add<UIRendererRectMask>().Set("rendererElement", g));
-            masks.Add(label.Add<TmpRendererRectMask>().Set("rendererElement", label).Set("text", label));
+            label.fontSharedMaterial = new Material(Shader.Find("TextMeshPro/Distance Field"));
+            masks.Add(label.Add<TmpRendererRectMask>().Set("rendererElement", label).Set("text", label)
+                .Set("normalMat", label.fontSharedMaterial).Set("maskMat", mask));
             shape.Set("shapeType", ShapeType.MeasureArrow).Set("deleteButton", delete).Set("measureText", label).Set("rectTransform", root)
                 .Set("leftArrow", left.rectTransform).Set("rightArrow", right.rectTransform).Set("arrowBody", body.rectTransform)
                 .Set("leftArrowImage", left).Set("rightArrowImage", right).Set("selectedColor", new Color(1f, 0.5f, 0f))
@@ -205,8 +205,7 @@ namespace Example
         static GameObject Marker<T>(string name, ShapeType type, float w, float h) where T : ShapeDP
         {
             var root = Kit.Image(name, null, 0, 0, w, h);
-            root.Add<T>().Set("shapeType", type);
-            Kit.Text("Label", root.transform, 0, 0, w, h);
+            root.Add<T>().Set("shapeType", type).Set("label", Kit.Text("Label", root.transform, 0, 0, w, h));
             return root.gameObject;
         }
 
@@ -227,9 +226,8 @@ namespace Example
             var indicator = Kit.Image(name + "Selected", panel, -265, 0, 6, 116, Color.black).gameObject;
             indicator.SetActive(false);
             var ui = panel.Add<T>().Set("shapeType", type).Set("addButtonGraphic", add.targetGraphic);
-            if (ui is PointOfViewSelectUI) return ui;
             ui.Set("addButton", add).Set("deleteButton", delete).Set("selectIndicator", indicator);
-            if (!(ui is ShapeSelectUi)) return ui;
+            if (!(ui is ShapeSelectUi) || ui is PointOfViewSelectUI) return ui;
             var palette = Kit.Ui(name + "Palette", panel, 60, 30, 300, 40);
             var buttons = new List<ShapesColorInputs.ColorButton>();
             for (int i = 0; i < Palette.Length; i++)

@@ -13,6 +13,12 @@ public class DP2_TextInputHolder : MonoBehaviour
     private void Start()
     {
         bottomTextInput.onValueChanged.AddListener(value => bottomText.text = value);
+        // The floating text input writes the selected text shape.
+        floatingTextInput.onValueChanged.AddListener(value =>
+        {
+            if (Tab_DP2.Instance.GetSelectedShape() is ReSizableInputTextRect textRect)
+                textRect.SetText(value);
+        });
     }
 
     public void SetInputFieldValue(string value)

@@ -18,6 +18,7 @@ public class DataContainer
     [Serializable]
     public class FloatingTextData
     {
+        public string text;
         public TransformData transformData;
     }
 
@@ -57,6 +58,7 @@ public class DataContainer
     public class PointOfViewData
     {
         public byte[] position;
+        public string text;
     }
 
     [Serializable]

@@ -1,4 +1,3 @@
-using System;
 using UnityEngine;
 using UnityEngine.UI;
 
@@ -17,25 +16,28 @@ namespace RentaRa.Mode2d
 
         private void Awake()
         {
-            _startData = (compassToggle.isOn, rotationSlider.value, compass.localPosition);
+            _startData = GetCompassData();
+            compassToggle.onValueChanged.AddListener(isOn => compass.gameObject.SetActive(isOn));
+            // The slider gives the compass's bearing in degrees, clockwise.
+            rotationSlider.onValueChanged.AddListener(value => compass.localRotation = Quaternion.Euler(0, 0, -value));
         }
 
         public (bool isOn, float sliderValue, Vector3 position) GetCompassData()
         {
-            throw new NotImplementedException();
+            return (compassToggle.isOn, rotationSlider.value, compass.localPosition);
         }
 
         public void SetCompassData(bool isOn, float sliderValue, Vector3 position)
         {
-            throw new NotImplementedException();
+            compassToggle.isOn = isOn;
+            rotationSlider.value = sliderValue;
+            compass.localPosition = position;
         }
 
         // Back to the compass of the page as it opened.
         public void ResetCompass()
         {
-            compassToggle.isOn = _startData.isOn;
-            rotationSlider.value = _startData.sliderValue;
-            compass.localPosition = _startData.position;
+            SetCompassData(_startData.isOn, _startData.sliderValue, _startData.position);
         }
     }
 }

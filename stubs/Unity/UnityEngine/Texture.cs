@@ -305,7 +305,10 @@ namespace UnityEngine
         public static bool LoadImage(this Texture2D tex, byte[] data, bool markNonReadable)
         {
             if (data == null || data.Length == 0) return false;
-            using var bmp = SKBitmap.Decode(data);
+            // Bytes that are no image give no codec (SKBitmap.Decode would throw on them).
+            using var codec = SKCodec.Create(new SKMemoryStream(data));
+            if (codec == null) return false;
+            using var bmp = SKBitmap.Decode(codec);
             if (bmp == null) return false;
             using var rgba = bmp.ColorType == SKColorType.Rgba8888 && bmp.AlphaType == SKAlphaType.Unpremul ? bmp.Copy() : ConvertToRgba(bmp);
             tex.CopyFrom(rgba);
