@@ -94,6 +94,14 @@ namespace Tests
             Click(app, 450, 670, "right");
             Click(app, "DeletePoint");
             Assert.Equal(5, form.GetShapePoints().Count);
+            // A square loses a corner; a triangle keeps its three (the closing corner repeats the first).
+            Click(app, 370, 670);
+            Click(app, 420, 720, "right");
+            Click(app, "DeletePoint");
+            Click(app, 340, 640);
+            Click(app, 420, 620, "right");
+            Assert.Equal(4, form.GetShapePoints().Count);
+            Assert.False(App.Find<Transform>("DeletePoint").gameObject.activeSelf);
             Add(app, "FreeForm", 500, 300);
             Click(app, 550, 300);
             app.Run("key Escape", "frames 1");

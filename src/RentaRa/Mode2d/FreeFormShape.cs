@@ -442,11 +442,12 @@ namespace RentaRa.Mode2d
         }
         
         /// <summary>
-        /// Fewer than 3 corners cannot form an area, so deletion is refused at that size.
+        /// Fewer than 3 corners cannot form an area, so deletion is refused at that size. The last
+        /// corner of a closed shape repeats the first, so a triangle holds 4.
         /// </summary>
         public void RemovePointRequest(FreeFormShapePoint freeFormShapePoint)
         {
-            if (_freeFormShapePoints.Count < 3)
+            if (_freeFormShapePoints.Count < 5)
             {
                 Debug.LogError("Error: Points less than 3");
                 return;
@@ -465,7 +466,7 @@ namespace RentaRa.Mode2d
         /// </summary>
         private void RemovePoint(FreeFormShapePoint freeFormShapePoint)
         {
-            if (_freeFormShapePoints.Count < 3)
+            if (_freeFormShapePoints.Count < 5)
             {
                 Debug.LogError("Error: Points less than 3");
                 return;
