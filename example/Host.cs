@@ -65,6 +65,7 @@ namespace Example
                         Vector2 p = ScreenPoint(target);
                         Input.SetMousePosition(p.x, p.y);
                         Mouse(0, true);
+                        EngineHost.Step();
                         Mouse(0, false);
                         break;
                     case "press":
