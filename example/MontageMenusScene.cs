@@ -9,7 +9,7 @@ using UnityEngine.UI;
 namespace Example
 {
     /// <summary>
-    /// The montage's right menu (Photo, Retouching, Atmosphere), the slider panel, the eraser's
+    /// The montage's right menu (File, Photo, Retouching, Atmosphere), the slider panel, the eraser's
     /// tools, the header notification, the photo library modal, and the scene parts they act on:
     /// the background photo and its mask, the sun, the lamps, the grid, the gyroscope camera.
     /// </summary>
@@ -22,6 +22,7 @@ namespace Example
             var buttons = canvas.Find("ButtonsHolder").gameObject;
             var cam = root.GetComponentInChildren<Camera>();
             cam.gameObject.AddComponent<GyroControl>();
+            cam.gameObject.AddComponent<Screenshot>();
 
             // The photo on the camera's far plane, under the objects; nothing on it takes clicks.
             var photoCanvas = Kit.Go("PhotoCanvas", root.transform).AddComponent<Canvas>();
@@ -66,6 +67,10 @@ namespace Example
             var group = rt.Add<CanvasGroup>();
             group.alpha = 0;
             group.interactable = group.blocksRaycasts = false;
+            var file = Menu<SideMenuFile>(rt, "Fichier", ("SaveMontage", "Enregistrer"), ("LoadMontage", "Charger"), ("ImportMontage", "Importer"),
+                ("ExportMontage", "Exporter"), ("SendMontage", "Envoyer"), ("ExportDp", "Export DP"), ("SavePicture", "Enregistrer l'image"), ("SendPicture", "Envoyer l'image"));
+            Link(file, "saveButton", "SaveMontage", "loadButton", "LoadMontage", "importSimulationButton", "ImportMontage", "exportSimulationButton", "ExportMontage",
+                "sendSimulationButton", "SendMontage", "exportDpButton", "ExportDp", "savePictureButton", "SavePicture", "sendPictureButton", "SendPicture");
             var photo = Menu<SideMenuPhoto>(rt, "Photo", ("LoadPhoto", "Charger"), ("PhotoLibrary", "Bibliothèque"), ("Rotate90", "Pivoter 90°"));
             var retouching = Menu<SideMenuRetouching>(rt, "Retouche", ("Hide", "Masquer"), ("Unhide", "Démasquer"), ("ResetMask", "Réinitialiser"));
             var atmosphere = Menu<SideMenuAtmosphere>(rt, "Ambiance", ("Time", "Heure"), ("Orientation", "Orientation"),
@@ -82,8 +87,8 @@ namespace Example
             return rt.Add<RightMenuHolderMontage>()
                 .Set("canvasGroup", group)
                 .Set("openButton", open)
-                .Set("menuButtons", new[] { "PhotoButton", "RetouchingButton", "AtmosphereButton" }.Select(n => rt.Find(n).GetComponent<Button>()).ToArray())
-                .Set("sideMenus", new SideMenu[] { photo, retouching, atmosphere });
+                .Set("menuButtons", new[] { "FileButton", "PhotoButton", "RetouchingButton", "AtmosphereButton" }.Select(n => rt.Find(n).GetComponent<Button>()).ToArray())
+                .Set("sideMenus", new SideMenu[] { file, photo, retouching, atmosphere });
         }
 
         /// <summary>A right menu button and, under it, its side menu folded to no height.</summary>

@@ -16,8 +16,13 @@ namespace Example
             app.AddComponent<AppSettingsLoader>();
             app.AddComponent<MemoryController>();
             Kit.Go("EventSystem").AddComponent<EventSystem>();
-            MontageScene.Build().SetActive(screen == "montage");
-            Mode2dScene.Build().SetActive(screen == "mode2d");
+            var montage = MontageScene.Build();
+            var mode2d = Mode2dScene.Build();
+            // Export DP opens Mode 2D on its first tab; its quit button comes back.
+            montage.GetComponent<MontageController>().Set("mode2D", mode2d).Set("mode2DMapCanvas", mode2d.GetComponentInChildren<Mode2D_mapCanvas>());
+            mode2d.GetComponentInChildren<QuitButtonController>().Set("mode2D", mode2d).Set("montage", montage);
+            montage.SetActive(screen == "montage");
+            mode2d.SetActive(screen == "mode2d");
         }
     }
 }

@@ -73,8 +73,11 @@ namespace RentaRa.UI.Montage
                 x => layoutElement.preferredHeight = x, _size, settings.AnimeTime);
         }
 
+        // Export DP needs a pool with its catalogue sizes.
         public void CheckToActivateExportDpButton()
         {
+            exportDpButton.gameObject.SetActive(FindObjectsOfType<ObjData>()
+                .Any(o => o.ObjectModel.GetObjectType() == "pool" && o.ObjectModel.GetSize() != null));
         }
 
         private void OnSaveButtonPressed()
