@@ -65,7 +65,8 @@ namespace Tests
         public void NoActivationServerAnswersSoNoLinkIsSelected()
         {
             using var app = new App();
-            Assert.Equal("", UsefullLinks.SelectBestLink(2).Result);
+            // Off the main thread: its awaits would wait for a frame that .Result blocks.
+            Assert.Equal("", System.Threading.Tasks.Task.Run(() => UsefullLinks.SelectBestLink(2)).Result);
             Assert.StartsWith(UsefullLinks.EuropeBaseActivationUrl, UsefullLinks.ActivationUrl);
         }
 

@@ -28,6 +28,7 @@ namespace UnityEngine
         static readonly Dictionary<(Type, string), MethodInfo> s_methods = new Dictionary<(Type, string), MethodInfo>();
         internal static int Loading;
         internal static event Action BeforeUpdate;
+        internal static UnitySynchronizationContext Tasks;
 
         internal static void Reset()
         {
@@ -221,6 +222,7 @@ namespace UnityEngine
             RunStarts();
             foreach (var b in Ordered()) if (Runs(b)) Message(b, "Update");
             ResumeCoroutines(false);
+            Tasks?.Run();
             RunStarts();
             foreach (var b in Ordered()) if (Runs(b)) Message(b, "LateUpdate");
             Canvas.ForceUpdateCanvases();
@@ -616,6 +618,8 @@ namespace UnityEngine
             PlayerPrefs.DeleteAll();
             Screen.SetResolution(1920, 1080, true);
             Application.ResetUrls();
+            // As in Unity, the main thread's awaits come back to the player loop.
+            System.Threading.SynchronizationContext.SetSynchronizationContext(Engine.Tasks = new UnitySynchronizationContext());
         }
 
         /// <summary>
