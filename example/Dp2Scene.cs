@@ -90,7 +90,7 @@ namespace Example
             var dp0 = Kit.Button("Dp0Button", options, 100, 30, 200, 36, "Echelle et plan");
 
             var mapController = map.Add<DP2_MapController>().Set("mapRect", map.rectTransform);
-            page.Add<Tab_DP2>().Set("pdfInnerRect", pdfInner).Set("saveLoadDP2", page.Add<SaveLoadDP2>()).Set("pdfImg", pdf)
+            page.Add<Tab_DP2>().Set("pdfInnerRect", pdfInner).Set("saveLoadDP2", mapCanvas.Add<SaveLoadDP2>()).Set("pdfImg", pdf)
                 .Set("clampImage", inner.gameObject).Set("mode2DCamera", cam).Set("mapRawImage", map)
                 .Set("geoMapUiController", Kit.Find<GeoMapUiController>()).Set("headerText", header).Set("geoLocationView", geo)
                 .Set("bgImageToggle", bgToggle).Set("changeImageButton", changeImage).Set("loadPhoto", changeImage.Add<LaodPhoto>())

@@ -21,6 +21,7 @@ namespace Example
             // Export DP opens Mode 2D on its first tab; its quit button comes back.
             montage.GetComponent<MontageController>().Set("mode2D", mode2d).Set("mode2DMapCanvas", mode2d.GetComponentInChildren<Mode2D_mapCanvas>());
             mode2d.GetComponentInChildren<QuitButtonController>().Set("mode2D", mode2d).Set("montage", montage);
+            MontageFilesScene.Build(montage);
             montage.SetActive(screen == "montage");
             mode2d.SetActive(screen == "mode2d");
         }

@@ -1,12 +1,67 @@
 using System;
+using System.Collections.Generic;
 using UnityEngine;
 
 /// <summary>
-/// Saved data of the DP2 site plan. Vectors and colours are kept as bytes (see
-/// FormatVector3ToBytesStatic).
+/// A saved montage: its photo, objects and light, and the Mode 2D pages (DP2 site plan, DP3
+/// texts). Vectors and colours are kept as bytes (see FormatVector3ToBytesStatic).
 /// </summary>
 public class DataContainer
 {
+    // PNG of the background photo, null without one.
+    public byte[] background;
+    public ObjectData[] objects;
+    public float lightTime;
+    public float lightAzimut;
+    public float lightLuminosity;
+    public float lightPower;
+    public Dp2Data dp2;
+    public Dp3Data dp3;
+
+    [Serializable]
+    public class ObjectData
+    {
+        // The library path of ObjData: SelTyp, SelFab1, SelFab2, SelObj.
+        public int[] indexes;
+        public byte[] position;
+        public byte[] rotation;
+        public byte[] scale;
+        public bool locked;
+        public List<int> choices;
+    }
+
+    [Serializable]
+    public class Dp2Data
+    {
+        public StandardShapeData[] circles;
+        public RectangleShapeData[] rectangles;
+        public LineShapeData[] lines;
+        public FreeFormShapeData[] freeForms;
+        public FloatingTextData[] texts;
+        public PointOfViewData[] pointsOfView;
+        public MeasuringArrowData[] arrows;
+        public CompassDp2Data compass;
+        public string bottomText;
+        public bool echelle;
+        // PNG of the custom background, one zero byte without one (Tab_DP2.GetCustomImageBytes).
+        public byte[] customImage;
+        public bool customImageToggle;
+        public byte[] poolPosition;
+        public byte[] poolRotation;
+        public bool poolShown;
+    }
+
+    [Serializable]
+    public class Dp3Data
+    {
+        public string surface;
+        public string tn1Front;
+        public string tn2Front;
+        public string tn1Side;
+        public string tn2Side;
+        public bool echelle;
+    }
+
     [Serializable]
     public class TransformData
     {

@@ -2,9 +2,13 @@ using System;
 using System.Collections;
 using System.IO;
 using System.Linq;
+using Newtonsoft.Json;
+using RentaRa.Managers;
+using SFB;
 using UnityEngine;
 using UnityEngine.UI;
 using Zalnorel.Global;
+using Zalnorel.Tools;
 
 /// <summary>
 /// The montage: its state, import, save, export and the DP export.
@@ -16,11 +20,18 @@ public class MontageController : MonoBehaviour
     [SerializeField] private RawImage background;
     [SerializeField] private GameObject mode2D;
     [SerializeField] private Mode2D_mapCanvas mode2DMapCanvas;
+    [SerializeField] private SaveLoadDP2 saveLoadDP2;
 
     // Scale of the pool views written for DP3.
     private const float PixelsPerMeter = 100;
 
     public bool IsLoadingObjects { get; private set; }
+
+    // Saved montages: one JSON file each, named as the user typed.
+    public static string SavesFolder => Path.Combine(Application.persistentDataPath, "saves");
+
+    // The name last saved or loaded; export and mail save under it.
+    private string _name = "Montage";
 
     private void Awake()
     {
@@ -35,17 +46,125 @@ public class MontageController : MonoBehaviour
 
     public void ImportMontage()
     {
-        throw new NotImplementedException();
+        string path = NativePanels.OpenFileDialog(new[] { "json" });
+        if (path != null)
+            Load(path);
     }
 
+    // Cancel writes no copy.
     public IEnumerator SaveAndExport()
     {
-        throw new NotImplementedException();
+        string saved = Save(_name);
+        string path = StandaloneFileBrowser.SaveFilePanel("Exporter le montage", "", _name, new[] { new ExtensionFilter("Montage", "json") });
+        if (path != "")
+            File.Copy(saved, path, true);
+        yield break;
     }
 
+    // A mailto: link carries no attachment: the mail tells where the file is.
     public IEnumerator SaveAndSendEmail()
     {
-        throw new NotImplementedException();
+        string saved = Save(_name);
+        Application.OpenURL("mailto:?subject=" + Uri.EscapeDataString("Montage RENTARA 3D") + "&body=" + Uri.EscapeDataString(saved));
+        yield break;
+    }
+
+    // Writes the montage in the saves folder; returns the file's path.
+    public string Save(string name)
+    {
+        var data = new DataContainer
+        {
+            background = (background.texture as Texture2D)?.EncodeToPNG(),
+            objects = FindObjectsOfType<ObjData>().Select(o => new DataContainer.ObjectData
+            {
+                indexes = new[] { o.SelTyp, o.SelFab1, o.SelFab2, o.SelObj },
+                position = DataContainer.FormatVector3ToBytesStatic(o.transform.position),
+                rotation = DataContainer.FormatVector3ToBytesStatic(o.transform.eulerAngles),
+                scale = DataContainer.FormatVector3ToBytesStatic(o.transform.localScale),
+                locked = o.GetComponent<ObjBehav>().Lock,
+                choices = o.Choices
+            }).ToArray(),
+            lightTime = PC.objLightConfiguration.LightTime,
+            lightAzimut = PC.objLightConfiguration.LightAzimut,
+            lightLuminosity = PC.objLightConfiguration.LightLuminosity,
+            lightPower = PC.objLightConfiguration.LightPower
+        };
+        saveLoadDP2.Save(data);
+        Directory.CreateDirectory(SavesFolder);
+        string path = Path.Combine(SavesFolder, name + ".json");
+        File.WriteAllText(path, JsonConvert.SerializeObject(data));
+        _name = name;
+        Debug.Log("Montage saved to " + path);
+        return path;
+    }
+
+    // Replaces the montage by the file's; a file that cannot be read changes nothing.
+    public void Load(string path)
+    {
+        DataContainer data;
+        OSLibObject[] models;
+        try
+        {
+            data = JsonConvert.DeserializeObject<DataContainer>(File.ReadAllText(path));
+            models = data.objects.Select(o => CatalogueObject(o.indexes)).ToArray();
+        }
+        catch (Exception e)
+        {
+            Debug.LogError($"Couldn't read the montage {path}: {e.Message}");
+            return;
+        }
+        _name = Path.GetFileNameWithoutExtension(path);
+        StartCoroutine(LoadObjects(data, models));
+    }
+
+    private IEnumerator LoadObjects(DataContainer data, OSLibObject[] models)
+    {
+        IsLoadingObjects = true;
+        PC.objObjInteraction.RemoveSelectedObjects();
+        foreach (ObjData obj in FindObjectsOfType<ObjData>())
+        {
+            Destroy(obj.gameObject);
+        }
+        // They go at the end of the frame, before the new ones are counted.
+        yield return null;
+        for (int i = 0; i < models.Length; i++)
+        {
+            DataContainer.ObjectData saved = data.objects[i];
+            PC.objObjInstanciation.AddObject(models[i], saved.indexes[0], saved.indexes[1], saved.indexes[2], saved.indexes[3]);
+            Transform t = PC.objObjInteraction.SelectedObject.transform;
+            t.position = DataContainer.FormatBytesToVector3Static(saved.position);
+            t.eulerAngles = DataContainer.FormatBytesToVector3Static(saved.rotation);
+            t.localScale = DataContainer.FormatBytesToVector3Static(saved.scale);
+            t.GetComponent<ObjBehav>().Lock = saved.locked;
+            t.GetComponent<ObjData>().Choices = saved.choices;
+        }
+        PC.objObjInteraction.RemoveSelectedObjects();
+
+        background.texture = null;
+        if (data.background != null)
+        {
+            var photo = new Texture2D(2, 2);
+            photo.LoadImage(data.background);
+            sm.SetBackground(photo);
+        }
+        PC.objLightConfiguration.ChangeLightTimeAbsolute(data.lightTime);
+        PC.objLightConfiguration.ChangeAzimutAbsolute(data.lightAzimut);
+        PC.objLightConfiguration.ChangeLightLuminosityAbsolute(data.lightLuminosity);
+        PC.objLightConfiguration.ChangeLightPower(data.lightPower);
+        saveLoadDP2.Load(data);
+        IsLoadingObjects = false;
+    }
+
+    // The catalogue object at a library path: categories down to an object list, then the object.
+    private static OSLibObject CatalogueObject(int[] path)
+    {
+        LibRootItem item = GameManager.Instance.ObjLibManager.libRootItems[path[0]];
+        int i = 1;
+        while (item.SubItems.Count > 0)
+        {
+            item = item.SubItems[path[i++]];
+        }
+        return item.ObjItems[path[i]].ListObjects[path[i + 1]];
     }
 
     /// <summary>

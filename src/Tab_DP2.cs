@@ -863,24 +863,25 @@ public class Tab_DP2 : DpShapeSpawner
         ResetZoomMap();
     }
 
+    // These four count hidden shapes too: the page is hidden whenever the montage is saved.
     public ReSizableInputTextRect[] GetFloatingTextTrans()
     {
-        return pdfInnerRect.textSpawnParent.GetComponentsInChildren<ReSizableInputTextRect>();
+        return pdfInnerRect.textSpawnParent.GetComponentsInChildren<ReSizableInputTextRect>(true);
     }
 
     public ShapeDP[] GetShapes()
     {
-        return pdfInnerRect.shapesSpawnParent.GetComponentsInChildren<ShapeDP>();
+        return pdfInnerRect.shapesSpawnParent.GetComponentsInChildren<ShapeDP>(true);
     }
 
     public ShapeDP[] GetPointOfViewShapes()
     {
-        return pdfInnerRect.pointOfViewSpawnParent.GetComponentsInChildren<ShapeDP>();
+        return pdfInnerRect.pointOfViewSpawnParent.GetComponentsInChildren<ShapeDP>(true);
     }
 
     public ShapeDP[] GetMeasuringArrowShapes()
     {
-        return pdfInnerRect.arrowsSpawnParent.GetComponentsInChildren<ShapeDP>();
+        return pdfInnerRect.arrowsSpawnParent.GetComponentsInChildren<ShapeDP>(true);
     }
 
     /// <summary>

@@ -1,8 +1,11 @@
 using System;
+using System.IO;
+using System.Linq;
 using RentaRa.UI;
 using TMPro;
 using UnityEngine;
 using UnityEngine.UI;
+using Zalnorel.Global;
 
 namespace RentaRa.Managers
 {
@@ -24,9 +27,24 @@ namespace RentaRa.Managers
 
         [SerializeField] private PickLibraryPhotoModal pickLibraryPhotoModal;
 
+        [Space, SerializeField] private ModalBase explorerModal;
+        [SerializeField] private GameObject explorerSavePanel;
+        [SerializeField] private TMP_InputField explorerNameInput;
+        [SerializeField] private Button explorerSaveButton;
+        [SerializeField] private Transform explorerList;
+        [SerializeField] private Button explorerItemPrefab;
+
         private void Awake()
         {
             Instance = this;
+            // Without a name there is nothing to save.
+            explorerSaveButton.onClick.AddListener(() =>
+            {
+                if (explorerNameInput.text == "")
+                    return;
+                explorerModal.Close();
+                PC.objMontage.Save(explorerNameInput.text);
+            });
         }
 
         public void ShowInfoModal(string title, string message)
@@ -50,9 +68,30 @@ namespace RentaRa.Managers
             confirmCancelModal.Show();
         }
 
+        // Save: a name and the save button. Load: one button a saved montage; a pick loads it.
         public void ShowExplorerModal(ExplorerSaveItemType type)
         {
-            throw new NotImplementedException();
+            bool load = type == ExplorerSaveItemType.Load;
+            explorerModal.Show();
+            explorerSavePanel.SetActive(!load);
+            explorerList.gameObject.SetActive(load);
+            foreach (Transform item in explorerList)
+            {
+                Destroy(item.gameObject);
+            }
+            string folder = MontageController.SavesFolder;
+            var saves = load && Directory.Exists(folder) ? Directory.GetFiles(folder, "*.json").OrderBy(p => p) : Enumerable.Empty<string>();
+            foreach (string path in saves)
+            {
+                Button item = Instantiate(explorerItemPrefab, explorerList);
+                item.name = Path.GetFileNameWithoutExtension(path);
+                item.GetComponentInChildren<TMP_Text>().text = item.name;
+                item.onClick.AddListener(() =>
+                {
+                    explorerModal.Close();
+                    PC.objMontage.Load(path);
+                });
+            }
         }
 
         public void ShowModalType(ModalType modalType)

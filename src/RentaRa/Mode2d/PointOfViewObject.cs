@@ -10,6 +10,11 @@ namespace RentaRa.Mode2d
     {
         [SerializeField] private TMP_Text label;
 
+        public string GetText()
+        {
+            return label.text;
+        }
+
         public void SetText(string text)
         {
             label.text = text;
