@@ -61,13 +61,13 @@ public class SaveLoadDP2 : MonoBehaviour
     private DataContainer.Dp2Data GetDp2()
     {
         ShapeDP[] shapes = tabDP2.GetShapes();
-        StandardShape[] standard(ShapeType type) => shapes.OfType<StandardShape>().Where(s => s.shapeType == type).ToArray();
+        StandardShape[] Standard(ShapeType type) => shapes.OfType<StandardShape>().Where(s => s.shapeType == type).ToArray();
         Transform pool = tabDP2.Get2DPool();
         return new DataContainer.Dp2Data
         {
-            circles = standard(ShapeType.Circle)
+            circles = Standard(ShapeType.Circle)
                 .Select(s => new DataContainer.StandardShapeData { color = ColorBytes(s), transformData = TransformOf(s) }).ToArray(),
-            rectangles = standard(ShapeType.Rectangle).Select(s => new DataContainer.RectangleShapeData
+            rectangles = Standard(ShapeType.Rectangle).Select(s => new DataContainer.RectangleShapeData
                 { color = ColorBytes(s), showMeasurement = s.IsTextEnabled(), transformData = TransformOf(s) }).ToArray(),
             // A line is put back at its local position.
             lines = shapes.OfType<LineShape>().Select(s => new DataContainer.LineShapeData
