@@ -34,6 +34,7 @@ namespace Example
             var geo = GeoScene.Build(pages[0].transform);
             Dp2Scene.Build(pages[2].transform, cam, geo, mapCanvas);
             Dp3Scene.Build(pages[3].transform);
+            ExportScene.Build(pages[4].transform, mapCanvas);
             return root;
         }
     }

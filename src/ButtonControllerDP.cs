@@ -1,4 +1,3 @@
-using System;
 using UnityEngine;
 
 /// <summary>
@@ -8,6 +7,6 @@ public class ButtonControllerDP : MonoBehaviour
 {
     public void SaveTheLastTab(int tabIndex)
     {
-        throw new NotImplementedException();
+        PlayerPrefs.SetInt("LastTabDP", tabIndex);
     }
 }

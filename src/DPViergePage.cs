@@ -1,13 +1,18 @@
-using System;
 using UnityEngine;
 
 /// <summary>
-/// A blank DP page.
+/// A DP page that can be exported blank.
 /// </summary>
 public class DPViergePage : MonoBehaviour
 {
+    [SerializeField] private GameObject[] items;
+
+    // Hides what the user placed on the page.
     public void HideItems()
     {
-        throw new NotImplementedException();
+        foreach (var item in items)
+        {
+            item.SetActive(false);
+        }
     }
 }

@@ -691,7 +691,7 @@ public class ExportDPController : MonoBehaviour
         // it cannot shift during capture.
         if (name.Contains("DP2"))
         {
-            var movableObjectOriginal = pdf.GetComponentInChildren<MovableInstantiatedObjectScript>();
+            var movableObjectOriginal = pdf.GetComponentInChildren<MovableInstantiatedObjectScript>(true); // the original may be in a closed tab
 
             var movableObject = go.GetComponentInChildren<MovableInstantiatedObjectScript>();
 

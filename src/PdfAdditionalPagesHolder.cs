@@ -1,4 +1,3 @@
-using System;
 using UnityEngine;
 
 /// <summary>
@@ -6,12 +5,20 @@ using UnityEngine;
 /// </summary>
 public class PdfAdditionalPagesHolder : MonoBehaviour
 {
-    public bool Page2Enabled => throw new NotImplementedException();
+    [SerializeField] private GameObject[] pages;
+    [SerializeField] private bool page2Enabled;
+    [SerializeField] private bool page3Enabled;
 
-    public bool Page3Enabled => throw new NotImplementedException();
+    public bool Page2Enabled => page2Enabled;
 
+    public bool Page3Enabled => page3Enabled;
+
+    // Shows page pageIndex (1 to 3) alone.
     public void ActivatePage(int pageIndex)
     {
-        throw new NotImplementedException();
+        for (int i = 0; i < pages.Length; i++)
+        {
+            pages[i].SetActive(i == pageIndex - 1);
+        }
     }
 }

@@ -1,23 +1,35 @@
-using System;
 using UnityEngine;
 
 /// <summary>
-/// Captures a DP page as an image for the PDF export.
+/// Captures the DP page framed by the capture camera as an A4 JPEG.
 /// </summary>
 public class UICapture : MonoBehaviour
 {
+    [SerializeField] private Camera captureCamera;
+    [SerializeField] private Vector2Int captureSize = new Vector2Int(2479, 3508);
+
+    // The camera draws into an A4 texture instead of its display.
     public void PrepareRectVariables()
     {
-        throw new NotImplementedException();
+        captureCamera.targetTexture = new RenderTexture(captureSize.x, captureSize.y, 24);
     }
 
     public byte[] CaptureScreenshot()
     {
-        throw new NotImplementedException();
+        captureCamera.Render();
+        RenderTexture.active = captureCamera.targetTexture;
+        var texture = new Texture2D(captureSize.x, captureSize.y, TextureFormat.RGB24, false);
+        texture.ReadPixels(new Rect(0, 0, captureSize.x, captureSize.y), 0, 0);
+        texture.Apply();
+        RenderTexture.active = null;
+        byte[] bytes = texture.EncodeToJPG();
+        Destroy(texture);
+        return bytes;
     }
 
     public void ReturnNormalScale()
     {
-        throw new NotImplementedException();
+        Destroy(captureCamera.targetTexture);
+        captureCamera.targetTexture = null;
     }
 }

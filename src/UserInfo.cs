@@ -1,4 +1,4 @@
-using System;
+using TMPro;
 using UnityEngine;
 
 /// <summary>
@@ -6,8 +6,10 @@ using UnityEngine;
 /// </summary>
 public class UserInfo : MonoBehaviour
 {
+    [SerializeField] private TMP_InputField clientNameInput;
+
     public string GetClientName()
     {
-        throw new NotImplementedException();
+        return clientNameInput.text;
     }
 }

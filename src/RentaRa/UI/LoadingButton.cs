@@ -1,5 +1,5 @@
-using System;
 using UnityEngine;
+using UnityEngine.UI;
 
 namespace RentaRa.UI
 {
@@ -8,9 +8,13 @@ namespace RentaRa.UI
     /// </summary>
     public class LoadingButton : MonoBehaviour
     {
+        [SerializeField] private Button button;
+        [SerializeField] private GameObject loadingIcon;
+
         public void SetLoading(bool isLoading, bool isInteractable)
         {
-            throw new NotImplementedException();
+            loadingIcon.SetActive(isLoading);
+            button.interactable = isInteractable;
         }
     }
 }

@@ -181,7 +181,9 @@ namespace UnityEngine
                     int x = sx + i, dx = destX + i;
                     if (dx < 0 || dx >= _width) continue;
                     bool inside = src != null && x >= 0 && sy >= 0 && x < src._width && sy < src._height;
-                    _pixels[dy * _width + dx] = inside ? src._pixels[sy * src._width + x] : Color.black;
+                    var c = inside ? src._pixels[sy * src._width + x] : Color.black;
+                    if (format == TextureFormat.RGB24) c.a = 1f; // no alpha channel
+                    _pixels[dy * _width + dx] = c;
                 }
             }
         }
@@ -322,17 +324,9 @@ namespace UnityEngine
             if (data == null || data.Length == 0) return false;
             using var codec = SKCodec.Create(new SKMemoryStream(data));
             if (codec == null) return false;
-            using var bmp = SKBitmap.Decode(codec);
-            using var rgba = bmp.ColorType == SKColorType.Rgba8888 && bmp.AlphaType == SKAlphaType.Unpremul ? bmp.Copy() : ConvertToRgba(bmp);
-            tex.CopyFrom(rgba);
+            using var bmp = SKBitmap.Decode(codec, codec.Info.WithColorType(SKColorType.Rgba8888).WithAlphaType(SKAlphaType.Unpremul));
+            tex.CopyFrom(bmp);
             return true;
-        }
-
-        static SKBitmap ConvertToRgba(SKBitmap bmp)
-        {
-            var dst = new SKBitmap(new SKImageInfo(bmp.Width, bmp.Height, SKColorType.Rgba8888, SKAlphaType.Unpremul));
-            using (var canvas = new SKCanvas(dst)) canvas.DrawBitmap(bmp, 0, 0);
-            return dst;
         }
     }
 
