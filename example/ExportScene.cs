@@ -8,16 +8,16 @@ using UnityEngine.UI;
 namespace Example
 {
     /// <summary>
-    /// The Export tab: the button that opens the export panel (page toggles, client name, cerfa number, the single-file and
+    /// The export: the tab bar's button that opens the export panel from any tab (page toggles, client name, cerfa number, the single-file and
     /// one-file-a-page actions), the capture canvas and camera, the pages only exported (intro, DP1, DP6 to DP8, kept
     /// hidden), the loading screen and the info box. DP2 and DP3 export their tabs' pages.
     /// </summary>
     public static class ExportScene
     {
-        public static void Build(Transform page, Mode2D_mapCanvas mapCanvas)
+        public static void Build(Transform tabs, Transform tabBar, Mode2D_mapCanvas mapCanvas)
         {
-            var tabs = page.parent;
-            var exporter = Kit.Button("ExportDP", page, 0, 300, 360, 60, "Exporter le dossier DP");
+            var page = Kit.Fill("Export", tabs);
+            var exporter = Kit.Button("ExportDP", tabBar, -160, 0, 160, 40, "Exporter");
 
             // The capture canvas (shown while exporting): the page clones sit on PdfParent, framed by the camera.
             var capture = Kit.Fill("CaptureCanvas", page);

@@ -20,7 +20,7 @@ namespace Example
             cam.backgroundColor = Color.white;
             var canvas = Kit.Canvas("Mode2DCanvas", root.transform, RenderMode.ScreenSpaceCamera, cam);
             var tabBar = Kit.Ui("TabBar", canvas.transform, 0, 0, 1920, 50, 0.5f, 1f);
-            string[] tabs = { "DP0", "DP1", "DP2", "DP3", "Export" };
+            string[] tabs = { "DP0", "DP1", "DP2", "DP3" };
             var buttons = new Button[tabs.Length];
             var pages = new GameObject[tabs.Length];
             for (int i = 0; i < tabs.Length; i++)
@@ -34,7 +34,7 @@ namespace Example
             var geo = GeoScene.Build(pages[0].transform);
             Dp2Scene.Build(pages[2].transform, cam, geo, mapCanvas);
             Dp3Scene.Build(pages[3].transform);
-            ExportScene.Build(pages[4].transform, mapCanvas);
+            ExportScene.Build(canvas.transform, tabBar, mapCanvas);
             return root;
         }
     }

@@ -23,8 +23,11 @@ namespace Tests
         public readonly string Data = Path.Combine(Path.GetTempPath(), "rentara-test-" + Guid.NewGuid().ToString("N"));
         public readonly Queue<string> Answers = new Queue<string>();
 
-        public App(string screen = "montage")
+        /// <summary>Starts the program; <paramref name="prepare"/> may first put files in the persistent data folder.</summary>
+        public App(string screen = "montage", Action<string> prepare = null)
         {
+            Directory.CreateDirectory(Data);
+            prepare?.Invoke(Data);
             Console.SetOut(_out);
             _host = new Host(new QueueReader(Answers), _out);
             _host.Start(screen, Data);

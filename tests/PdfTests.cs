@@ -17,17 +17,17 @@ namespace Tests
         // 200 x 300 pt page when cerfa; then the toggles named are clicked (the pages, cerfa and intro start on).
         static App Panel(string csv, bool cerfa, params string[] toggles)
         {
-            var app = new App("mode2d");
-            if (csv != null) File.WriteAllText(Path.Combine(app.Data, "cerfa_number.csv"), csv);
-            if (cerfa)
+            var app = new App("mode2d", data =>
             {
+                if (csv != null) File.WriteAllText(Path.Combine(data, "cerfa_number.csv"), csv);
+                if (!cerfa) return;
                 var doc = new Document(new iTextSharp.text.Rectangle(200, 300));
-                PdfWriter.GetInstance(doc, new FileStream(Path.Combine(app.Data, "cerfa.pdf"), FileMode.Create));
+                PdfWriter.GetInstance(doc, new FileStream(Path.Combine(data, "cerfa.pdf"), FileMode.Create));
                 doc.Open();
                 doc.Add(new Paragraph("cerfa"));
                 doc.Close();
-            }
-            app.Run("click TabDP2", "click TabExport", "frames 2", "click ExportDP");
+            });
+            app.Run("click TabDP2", "click ExportDP");
             app.Run(toggles.Select(t => "click Toggle" + t).ToArray());
             return app;
         }
@@ -57,6 +57,8 @@ namespace Tests
             Assert.Equal(new[] { "dossier.pdf" }, Files(Path.GetDirectoryName(file)));
             Assert.Equal("Le PDF a été généré.\n Vous pouvez compléter le CERFA", Text("InfoMessage"));
             Assert.False(Active("LoadingCanvas") || Active("ExportPopup") || Active("InfoError"));
+            // Exported from DP2, which is left for the first tab before the capture.
+            Assert.True(Active("PageDP0") && !Active("PageDP2"));
             Assert.Contains("OpenURL: " + file, app.Run("click InfoClose", "frames 1"));
             Assert.False(Active("InfoBox"));
         }
@@ -80,7 +82,6 @@ namespace Tests
         public void CancelledDialogsWriteNothingAndTheModalFiltersTheNameAndClearsItsLoadingButton()
         {
             using var app = new App("mode2d");
-            app.Run("click TabExport", "frames 2");
             Assert.Equal("cerfa 13703", Text("CerfaNumber"));
             App.Find<LoadingButton>("ExportSingle").SetLoading(true, false);
             app.Run("click ExportDP", "frames 1", "type ClientName a/b é?");
