@@ -24,9 +24,7 @@ namespace TMPro
     public abstract class TMP_Text : MaskableGraphic
     {
         [SerializeField] protected string m_text = "";
-        public float fontSize = 36;
         public TextAlignmentOptions alignment = TextAlignmentOptions.TopLeft;
-        public bool richText = true;
         public Material fontSharedMaterial;
 
         public virtual string text

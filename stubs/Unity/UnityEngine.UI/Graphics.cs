@@ -26,14 +26,11 @@ namespace UnityEngine.UI
             set => m_Material = value;
         }
 
-        public void SetAllDirty() { }
-
         public void CrossFadeAlpha(float alpha, float duration, bool ignoreTimeScale) => color = new Color(color.r, color.g, color.b, alpha);
     }
 
     public abstract class MaskableGraphic : Graphic
     {
-        public bool maskable = true;
     }
 
     public class Image : MaskableGraphic
@@ -48,8 +45,6 @@ namespace UnityEngine.UI
 
         public Sprite sprite;
         public Type type;
-        public float fillAmount = 1f;
-        public bool preserveAspect;
 
         public override Texture mainTexture => sprite != null ? sprite.texture : null;
     }
@@ -57,7 +52,6 @@ namespace UnityEngine.UI
     public class RawImage : MaskableGraphic
     {
         public Texture texture;
-        public Rect uvRect = new Rect(0, 0, 1, 1);
 
         public override Texture mainTexture => texture;
     }
@@ -69,13 +63,11 @@ namespace UnityEngine.UI
 
     public class Mask : UIBehaviour
     {
-        public bool showMaskGraphic = true;
     }
 
     [RequireComponent(typeof(Canvas))]
     public class GraphicRaycaster : BaseRaycaster
     {
-        public bool ignoreReversedGraphics = true;
 
         Canvas Canvas => GetComponent<Canvas>();
 

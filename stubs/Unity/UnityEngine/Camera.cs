@@ -6,24 +6,13 @@ using System.Linq;
 
 namespace UnityEngine
 {
-    public enum CameraClearFlags
-    {
-        Skybox = 1,
-        SolidColor = 2,
-        Depth = 3,
-        Nothing = 4
-    }
-
     public sealed class Camera : Behaviour
     {
         public bool orthographic;
         public float orthographicSize = 5f;
         public float fieldOfView = 60f;
         public float nearClipPlane = 0.3f;
-        public float farClipPlane = 1000f;
         public Color backgroundColor = new Color(0.19f, 0.3f, 0.47f, 0f);
-        public CameraClearFlags clearFlags = CameraClearFlags.SolidColor;
-        public int cullingMask = -1;
         public float depth;
         public int targetDisplay;
         public RenderTexture targetTexture;
@@ -31,8 +20,6 @@ namespace UnityEngine
         float _aspect = -1f;
 
         public static Camera main => Object.FindObjectsOfType<Camera>().FirstOrDefault(c => c.CompareTag("MainCamera"));
-
-        public static Camera[] allCameras => Object.FindObjectsOfType<Camera>();
 
         Vector2 TargetSize => targetTexture != null ? new Vector2(targetTexture.width, targetTexture.height) : new Vector2(Screen.width, Screen.height);
 
@@ -50,16 +37,11 @@ namespace UnityEngine
             }
         }
 
-        public int pixelWidth => (int)pixelRect.width;
-        public int pixelHeight => (int)pixelRect.height;
-
         public float aspect
         {
             get => _aspect > 0 ? _aspect : pixelRect.width / Math.Max(1f, pixelRect.height);
             set => _aspect = value;
         }
-
-        public void ResetAspect() => _aspect = -1f;
 
         Vector3 ToView(Vector3 world) => Quaternion.Inverse(transform.rotation) * (world - transform.position);
 
@@ -104,8 +86,6 @@ namespace UnityEngine
             return new Ray(near, near - transform.position);
         }
 
-        public Ray ViewportPointToRay(Vector3 viewport) => ScreenPointToRay(ViewportToScreenPoint(viewport));
-
         /// <summary>No renderer: the target texture (or nothing) gets the background colour.</summary>
         public void Render()
         {
@@ -130,7 +110,6 @@ namespace UnityEngine
         public int sortingOrder;
         public bool overrideSorting;
         public int targetDisplay;
-        public bool pixelPerfect;
 
         // A nested canvas draws with the render mode and camera of its root canvas.
         public RenderMode renderMode
@@ -236,6 +215,5 @@ namespace UnityEngine
 
         public static Vector2 WorldToScreenPoint(Camera cam, Vector3 worldPoint) => cam == null ? new Vector2(worldPoint.x, worldPoint.y) : (Vector2)cam.WorldToScreenPoint(worldPoint);
 
-        public static Vector2 PixelAdjustPoint(Vector2 point, Transform elementTransform, Canvas canvas) => point;
     }
 }

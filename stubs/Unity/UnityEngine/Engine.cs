@@ -27,7 +27,6 @@ namespace UnityEngine
         static readonly List<(Object obj, float time)> s_destroyQueue = new List<(Object, float)>();
         static readonly Dictionary<(Type, string), MethodInfo> s_methods = new Dictionary<(Type, string), MethodInfo>();
         internal static int Loading;
-        internal static event Action BeforeUpdate;
         internal static UnitySynchronizationContext Tasks;
 
         internal static void Reset()
@@ -37,7 +36,6 @@ namespace UnityEngine
             s_coroutines.Clear();
             s_destroyQueue.Clear();
             Loading = 0;
-            BeforeUpdate = null;
         }
 
         internal static void AddRoot(Transform t) => Roots.Add(t);
@@ -218,7 +216,6 @@ namespace UnityEngine
         {
             Input.BeginFrame();
             Time.Advance();
-            BeforeUpdate?.Invoke();
             RunStarts();
             foreach (var b in Ordered()) if (Runs(b)) Message(b, "Update");
             ResumeCoroutines(false);
@@ -667,9 +664,6 @@ namespace UnityEngine
             Application.persistentDataPath = persistentDataPath;
         }
 
-        /// <summary>Every active root object of the scene, in order.</summary>
-        public static GameObject[] RootObjects() => Engine.Roots.Select(t => t.gameObject).Where(g => !Object.IsNull(g)).ToArray();
-
         /// <summary>Every object of the scene, depth first.</summary>
         public static IEnumerable<GameObject> AllObjects() => Engine.SceneObjects();
 
@@ -686,13 +680,6 @@ namespace UnityEngine
             Console.Out.WriteLine(prompt);
             string answer = DialogInput.ReadLine();
             return string.IsNullOrWhiteSpace(answer) ? null : answer.Trim();
-        }
-
-        /// <summary>Raised at the start of each frame, before Start and Update.</summary>
-        public static event Action FrameStarted
-        {
-            add => Engine.BeforeUpdate += value;
-            remove => Engine.BeforeUpdate -= value;
         }
     }
 }

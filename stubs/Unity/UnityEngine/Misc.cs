@@ -33,13 +33,8 @@ namespace UnityEngine
 
         public static string dataPath { get; internal set; } = "";
         public static string persistentDataPath { get; internal set; } = "";
-        public static string temporaryCachePath => System.IO.Path.GetTempPath();
         public static RuntimePlatform platform => RuntimePlatform.LinuxPlayer;
-        public static bool isEditor => false;
-        public static bool isMobilePlatform => false;
         public static string version => "1.0";
-        public static string productName => "RentaRa";
-        public static int targetFrameRate { get; set; } = -1;
 
         public delegate void LogCallback(string condition, string stackTrace, LogType type);
 
@@ -74,7 +69,6 @@ namespace UnityEngine
     {
         public static int width { get; private set; } = 1920;
         public static int height { get; private set; } = 1080;
-        public static float dpi => 96f;
         public static bool fullScreen { get; set; } = true;
         public static ScreenOrientation orientation { get; set; } = ScreenOrientation.LandscapeLeft;
 
@@ -93,10 +87,6 @@ namespace UnityEngine
         public static Display[] displays => s_displays;
         public static Display main => s_displays[0];
         public bool active { get; private set; } = true;
-        public int renderingWidth => Screen.width;
-        public int renderingHeight => Screen.height;
-        public int systemWidth => Screen.width;
-        public int systemHeight => Screen.height;
 
         public void Activate() => active = true;
     }
@@ -152,11 +142,6 @@ namespace UnityEngine
 
         public static Vector3 mousePosition => s_mouse;
         public static Gyroscope gyro { get; } = new Gyroscope();
-        public static bool anyKey => s_held.Count > 0;
-        public static bool anyKeyDown => s_down.Count > 0;
-        public static bool touchSupported => false;
-        public static int touchCount => 0;
-        public static Vector2 mouseScrollDelta => new Vector2(0, s_scroll * 10f);
 
         public static bool GetKey(KeyCode key) => s_held.Contains(key) || s_tapped.Contains(key);
         public static bool GetKeyDown(KeyCode key) => s_down.Contains(key);
@@ -175,8 +160,6 @@ namespace UnityEngine
                 default: return 0f;
             }
         }
-
-        public static float GetAxisRaw(string axisName) => GetAxis(axisName);
 
         // ---- host side ----
 
@@ -230,12 +213,9 @@ namespace UnityEngine
         public const float FrameDuration = 1f / 30f;
 
         public static float deltaTime => FrameDuration * timeScale;
-        public static float unscaledDeltaTime => FrameDuration;
-        public static float smoothDeltaTime => deltaTime;
         public static float time { get; private set; }
         public static float unscaledTime { get; private set; }
         public static float realtimeSinceStartup => unscaledTime;
-        public static float timeSinceLevelLoad => time;
         public static int frameCount { get; private set; }
         public static float timeScale { get; set; } = 1f;
 
@@ -263,10 +243,8 @@ namespace UnityEngine
         public static void LogError(object message) => Write(LogType.Error, message);
         public static void LogError(object message, Object context) => Write(LogType.Error, message);
         public static void LogException(Exception exception) => Write(LogType.Exception, exception);
-        public static void LogFormat(string format, params object[] args) => Write(LogType.Log, string.Format(format, args));
 
         public static void DrawLine(Vector3 start, Vector3 end, Color color) { }
-        public static void DrawRay(Vector3 start, Vector3 dir, Color color) { }
 
         static void Write(LogType type, object message)
         {
@@ -288,12 +266,9 @@ namespace UnityEngine
         public static string GetString(string key, string defaultValue) => s_values.TryGetValue(key, out var v) && v is string s ? s : defaultValue;
         public static string GetString(string key) => GetString(key, "");
         public static void SetString(string key, string value) => s_values[key] = value;
-        public static int GetInt(string key, int defaultValue = 0) => s_values.TryGetValue(key, out var v) && v is int i ? i : defaultValue;
         public static void SetInt(string key, int value) => s_values[key] = value;
         public static float GetFloat(string key, float defaultValue = 0f) => s_values.TryGetValue(key, out var v) && v is float f ? f : defaultValue;
         public static void SetFloat(string key, float value) => s_values[key] = value;
-        public static bool HasKey(string key) => s_values.ContainsKey(key);
-        public static void DeleteKey(string key) => s_values.Remove(key);
         public static void DeleteAll() => s_values.Clear();
         public static void Save() { }
     }
@@ -301,9 +276,6 @@ namespace UnityEngine
     public sealed class SystemInfo
     {
         public static string processorType => Environment.GetEnvironmentVariable("PROCESSOR_IDENTIFIER") ?? System.Runtime.InteropServices.RuntimeInformation.ProcessArchitecture.ToString();
-        public static string operatingSystem => System.Runtime.InteropServices.RuntimeInformation.OSDescription;
-        public static string deviceModel => "PC";
-        public static int systemMemorySize => 16384;
 
         /// <summary>Set by the host: whether the device has a gyroscope.</summary>
         public static bool supportsGyroscope { get; set; }
@@ -316,11 +288,6 @@ namespace UnityEngine
 
     [AttributeUsage(AttributeTargets.Field)]
     public sealed class SerializeField : Attribute
-    {
-    }
-
-    [AttributeUsage(AttributeTargets.Field)]
-    public sealed class HideInInspector : Attribute
     {
     }
 
@@ -346,26 +313,6 @@ namespace UnityEngine
         public SpaceAttribute(float height) { this.height = height; }
     }
 
-    [AttributeUsage(AttributeTargets.Field)]
-    public class TooltipAttribute : PropertyAttribute
-    {
-        public TooltipAttribute(string tooltip) { }
-    }
-
-    [AttributeUsage(AttributeTargets.Field)]
-    public class RangeAttribute : PropertyAttribute
-    {
-        public RangeAttribute(float min, float max) { }
-    }
-
-    [AttributeUsage(AttributeTargets.Field)]
-    public class TextAreaAttribute : PropertyAttribute
-    {
-        public TextAreaAttribute() { }
-
-        public TextAreaAttribute(int minLines, int maxLines) { }
-    }
-
     [AttributeUsage(AttributeTargets.Class, AllowMultiple = true)]
     public sealed class RequireComponent : Attribute
     {
@@ -377,22 +324,4 @@ namespace UnityEngine
         public RequireComponent(Type requiredComponent, Type requiredComponent2) { m_Type0 = requiredComponent; m_Type1 = requiredComponent2; }
     }
 
-    [AttributeUsage(AttributeTargets.Class)]
-    public sealed class DisallowMultipleComponent : Attribute
-    {
-    }
-
-    [AttributeUsage(AttributeTargets.Class)]
-    public sealed class CreateAssetMenuAttribute : Attribute
-    {
-        public string fileName { get; set; }
-        public string menuName { get; set; }
-        public int order { get; set; }
-    }
-
-    [AttributeUsage(AttributeTargets.Method)]
-    public sealed class ContextMenu : Attribute
-    {
-        public ContextMenu(string itemName) { }
-    }
 }

@@ -22,8 +22,6 @@ namespace UnityEngine
             set => _name = value ?? "";
         }
 
-        public int GetInstanceID() => _id;
-
         // The copy that Instantiate makes of an object that is not a GameObject or Component.
         internal virtual Object CloneObject()
         {
@@ -51,8 +49,6 @@ namespace UnityEngine
 
         public static void Destroy(Object obj) => Engine.QueueDestroy(obj);
         public static void Destroy(Object obj, float t) => Engine.QueueDestroy(obj, t);
-        public static void DestroyImmediate(Object obj) => Engine.DestroyNow(obj);
-        public static void DontDestroyOnLoad(Object target) { }
 
         public static T Instantiate<T>(T original) where T : Object => (T)Engine.Instantiate(original, null, true, null);
 
@@ -209,7 +205,6 @@ namespace UnityEngine
             return null;
         }
 
-        public static GameObject FindWithTag(string tag) => Engine.SceneObjects().FirstOrDefault(g => g.activeInHierarchy && g.tag == tag);
     }
 
     public class Component : Object
@@ -269,7 +264,6 @@ namespace UnityEngine
 
     public class MonoBehaviour : Behaviour
     {
-        public bool useGUILayout = true;
 
         public Coroutine StartCoroutine(IEnumerator routine) => Engine.StartCoroutine(this, routine);
 
@@ -290,7 +284,6 @@ namespace UnityEngine
             Engine.CallMessage(this, methodName);
         }
 
-        public static void print(object message) => Debug.Log(message);
     }
 
     public class ScriptableObject : Object
@@ -378,7 +371,6 @@ namespace UnityEngine
 
     public class AsyncOperation : YieldInstruction
     {
-        public bool isDone => true;
         public float progress => 1f;
     }
 }

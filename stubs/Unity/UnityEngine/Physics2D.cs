@@ -97,14 +97,9 @@ namespace UnityEngine
         Vector3[] _positions = Array.Empty<Vector3>();
 
         public bool loop;
-        public bool useWorldSpace = true;
-        public float startWidth = 1f;
-        public float endWidth = 1f;
         public float widthMultiplier = 1f;
         public Color startColor = Color.white;
         public Color endColor = Color.white;
-        public int numCapVertices;
-        public int numCornerVertices;
 
         public int positionCount
         {
@@ -138,7 +133,6 @@ namespace UnityEngine
     public class Collider2D : Behaviour
     {
         public Vector2 offset;
-        public bool isTrigger;
 
         public virtual bool OverlapPoint(Vector2 point) => false;
 
@@ -173,8 +167,6 @@ namespace UnityEngine
         }
 
         public void SetPath(int index, List<Vector2> path) => SetPath(index, path.ToArray());
-
-        public Vector2[] GetPath(int index) => (Vector2[])_paths[index].Clone();
 
         /// <summary>Whether a world point lies inside the polygon (even-odd rule over all paths).</summary>
         public override bool OverlapPoint(Vector2 point)

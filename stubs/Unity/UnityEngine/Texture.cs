@@ -16,21 +16,6 @@ namespace UnityEngine
         BGRA32 = 14
     }
 
-    public enum FilterMode
-    {
-        Point,
-        Bilinear,
-        Trilinear
-    }
-
-    public enum TextureWrapMode
-    {
-        Repeat,
-        Clamp,
-        Mirror,
-        MirrorOnce
-    }
-
     public enum RenderTextureFormat
     {
         ARGB32 = 0,
@@ -45,8 +30,6 @@ namespace UnityEngine
 
         public virtual int width { get => _width; set => _width = value; }
         public virtual int height { get => _height; set => _height = value; }
-        public FilterMode filterMode { get; set; } = FilterMode.Bilinear;
-        public TextureWrapMode wrapMode { get; set; } = TextureWrapMode.Clamp;
 
         internal override Object CloneObject()
         {
@@ -86,23 +69,6 @@ namespace UnityEngine
 
         Texture2D() { }
 
-        public static Texture2D whiteTexture
-        {
-            get
-            {
-                var t = new Texture2D(4, 4);
-                t.SetPixels(Fill(16, Color.white));
-                return t;
-            }
-        }
-
-        static Color[] Fill(int n, Color c)
-        {
-            var a = new Color[n];
-            for (int i = 0; i < n; i++) a[i] = c;
-            return a;
-        }
-
         bool In(int x, int y) => x >= 0 && y >= 0 && x < _width && y < _height;
 
         public Color GetPixel(int x, int y)
@@ -111,8 +77,6 @@ namespace UnityEngine
             y = Mathf.Clamp(y, 0, Math.Max(0, _height - 1));
             return _pixels.Length == 0 ? Color.clear : _pixels[y * _width + x];
         }
-
-        public Color GetPixelBilinear(float u, float v) => Sample(u, v);
 
         public void SetPixel(int x, int y, Color color)
         {
@@ -129,13 +93,6 @@ namespace UnityEngine
             return result;
         }
 
-        public Color32[] GetPixels32()
-        {
-            var result = new Color32[_pixels.Length];
-            for (int i = 0; i < _pixels.Length; i++) result[i] = _pixels[i];
-            return result;
-        }
-
         public void SetPixels(Color[] colors)
         {
             if (colors.Length != _pixels.Length) throw new ArgumentException("Array size must be at least width*height");
@@ -146,11 +103,6 @@ namespace UnityEngine
         {
             for (int j = 0; j < blockHeight; j++)
                 for (int i = 0; i < blockWidth; i++) SetPixel(x + i, y + j, colors[j * blockWidth + i]);
-        }
-
-        public void SetPixels32(Color32[] colors)
-        {
-            for (int i = 0; i < colors.Length && i < _pixels.Length; i++) _pixels[i] = colors[i];
         }
 
         public void Apply() { }
@@ -273,10 +225,6 @@ namespace UnityEngine
 
         public bool Create() => true;
 
-        public void Release() { }
-
-        public bool IsCreated() => true;
-
         internal void Fill(Color c)
         {
             for (int i = 0; i < _pixels.Length; i++) _pixels[i] = c;
@@ -376,7 +324,6 @@ namespace UnityEngine
         public Color color { get => GetColor("_Color"); set => SetColor("_Color", value); }
         public Texture mainTexture { get => GetTexture("_MainTex"); set => SetTexture("_MainTex", value); }
 
-        public bool HasProperty(string n) => _properties.ContainsKey(n);
         public void SetVector(string n, Vector4 v) => _properties[n] = v;
         public Vector4 GetVector(string n) => _properties.TryGetValue(n, out var v) && v is Vector4 x ? x : Vector4.zero;
         public void SetColor(string n, Color c) => _properties[n] = c;

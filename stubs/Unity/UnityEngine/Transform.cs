@@ -165,11 +165,6 @@ namespace UnityEngine
             position = pos;
         }
 
-        public void DetachChildren()
-        {
-            foreach (var c in _children.ToArray()) c.SetParent(null);
-        }
-
         public Vector3 TransformPoint(Vector3 p)
         {
             Vector3 local = localPosition + _localRotation * Vector3.Scale(_localScale, p);
@@ -189,11 +184,7 @@ namespace UnityEngine
 
         public Vector3 TransformDirection(Vector3 d) => rotation * d;
 
-        public Vector3 InverseTransformDirection(Vector3 d) => Quaternion.Inverse(rotation) * d;
-
         public Vector3 TransformVector(Vector3 v) => TransformPoint(v) - TransformPoint(Vector3.zero);
-
-        public Vector3 InverseTransformVector(Vector3 v) => InverseTransformPoint(v) - InverseTransformPoint(Vector3.zero);
 
         public void Translate(Vector3 translation) => Translate(translation, Space.Self);
 
@@ -212,15 +203,6 @@ namespace UnityEngine
         }
 
         public void Rotate(float x, float y, float z) => Rotate(new Vector3(x, y, z));
-
-        public void RotateAround(Vector3 point, Vector3 axis, float angle)
-        {
-            Quaternion q = Quaternion.AngleAxis(angle, axis);
-            position = point + q * (position - point);
-            rotation = q * rotation;
-        }
-
-        public void LookAt(Vector3 worldPosition) => rotation = Quaternion.LookRotation(worldPosition - position);
 
         public IEnumerator GetEnumerator() => _children.ToArray().GetEnumerator();
 
@@ -258,12 +240,6 @@ namespace UnityEngine
         {
             get => _anchoredPosition;
             set { _anchoredPosition = value; Changed(); }
-        }
-
-        public Vector3 anchoredPosition3D
-        {
-            get { var a = anchoredPosition; return new Vector3(a.x, a.y, _localPosition.z); }
-            set { _localPosition.z = value.z; anchoredPosition = new Vector2(value.x, value.y); }
         }
 
         // The point of the parent rect that anchoredPosition is measured from.

@@ -17,12 +17,6 @@ namespace UnityEngine.Events
     {
         internal List<(Object target, string method, object argument)> _persistent = new List<(Object, string, object)>();
 
-        public int GetPersistentEventCount() => _persistent.Count;
-
-        public string GetPersistentMethodName(int index) => _persistent[index].method;
-
-        public Object GetPersistentTarget(int index) => _persistent[index].target;
-
         internal void AddPersistent(Object target, string method, object argument) => _persistent.Add((target, method, argument));
 
         internal UnityEventBase CloneForInstantiate(Dictionary<object, object> map)
