@@ -5,20 +5,12 @@ using TMPro;
 using UnityEngine;
 using UnityEngine.UI;
 using Xunit;
+using static Tests.Dp2Tests;
 
 namespace Tests
 {
     public class Dp2ShapesTests
     {
-        static App Dp2()
-        {
-            var app = new App("mode2d");
-            app.Run("click TabDP2");
-            return app;
-        }
-
-        static void Add(App app, string type, int x, int y) => app.Run($"click {type}Add", $"move {x} {y}", $"press {x} {y}", "release");
-
         // A user's click: the mouse gets there first and the button stays down a frame, so the tab's
         // selection on press runs before the release.
         static void Click(App app, float x, float y, string button = "") =>

@@ -9,14 +9,14 @@ namespace Tests
 {
     public class Dp2Tests
     {
-        static App Dp2()
+        internal static App Dp2()
         {
             var app = new App("mode2d");
             app.Run("click TabDP2");
             return app;
         }
 
-        static void Add(App app, string type, int x, int y) => app.Run($"click {type}Add", $"move {x} {y}", $"press {x} {y}", "release");
+        internal static void Add(App app, string type, int x, int y) => app.Run($"click {type}Add", $"move {x} {y}", $"press {x} {y}", "release");
 
         static void Click(App app, int x, int y, string button = "") => app.Run($"press {x} {y} {button}", $"release {button}", "frames 1");
 

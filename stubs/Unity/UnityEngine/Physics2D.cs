@@ -171,21 +171,7 @@ namespace UnityEngine
         /// <summary>Whether a world point lies inside the polygon (even-odd rule over all paths).</summary>
         public override bool OverlapPoint(Vector2 point)
         {
-            if (!enabled || !gameObject.activeInHierarchy) return false;
-            Vector2 p = ToLocal(new Vector3(point.x, point.y, transform.position.z));
-            bool inside = false;
-            foreach (var path in _paths)
-            {
-                for (int i = 0, j = path.Length - 1; i < path.Length; j = i++)
-                {
-                    if ((path[i].y > p.y) != (path[j].y > p.y) &&
-                        p.x < (path[j].x - path[i].x) * (p.y - path[i].y) / (path[j].y - path[i].y) + path[i].x)
-                    {
-                        inside = !inside;
-                    }
-                }
-            }
-            return inside;
+            return enabled && gameObject.activeInHierarchy && OverlapLocal(ToLocal(new Vector3(point.x, point.y, transform.position.z)));
         }
 
         internal bool OverlapLocal(Vector2 p)
