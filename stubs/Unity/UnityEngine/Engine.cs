@@ -559,12 +559,12 @@ namespace UnityEngine
                 foreach (var f in t.GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
                 {
                     if (!IsSerializedField(f)) continue;
-                    f.SetValue(dst, CloneValue(f.GetValue(src), map, false));
+                    f.SetValue(dst, CloneValue(f.GetValue(src), map));
                 }
             }
         }
 
-        static object CloneValue(object value, Dictionary<object, object> map, bool top)
+        static object CloneValue(object value, Dictionary<object, object> map)
         {
             switch (value)
             {
@@ -572,22 +572,22 @@ namespace UnityEngine
                     return null;
                 case string _:
                     return value;
-                case Object o when !top:
+                case Object o:
                     return map.TryGetValue(o, out var m) ? m : o;
                 case Array a:
                     var arr = Array.CreateInstance(a.GetType().GetElementType(), a.Length);
-                    for (int i = 0; i < a.Length; i++) arr.SetValue(CloneValue(a.GetValue(i), map, false), i);
+                    for (int i = 0; i < a.Length; i++) arr.SetValue(CloneValue(a.GetValue(i), map), i);
                     return arr;
                 case IList list when value.GetType().IsGenericType && value.GetType().GetGenericTypeDefinition() == typeof(List<>):
                     var nl = (IList)Activator.CreateInstance(value.GetType());
-                    foreach (var item in list) nl.Add(CloneValue(item, map, false));
+                    foreach (var item in list) nl.Add(CloneValue(item, map));
                     return nl;
                 case Events.UnityEventBase ev:
                     return ev.CloneForInstantiate(map);
             }
             var type = value.GetType();
             if (type.IsValueType || typeof(Delegate).IsAssignableFrom(type)) return value;
-            if (!type.IsSerializable && !IsEngineType(type) && !top) return value;
+            if (!type.IsSerializable && !IsEngineType(type)) return value;
             if (map.TryGetValue(value, out var done)) return done;
             var copy = Activator.CreateInstance(type, true);
             map[value] = copy;

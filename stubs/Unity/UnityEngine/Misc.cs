@@ -133,7 +133,6 @@ namespace UnityEngine
         static readonly HashSet<KeyCode> s_prev = new HashSet<KeyCode>();
         static readonly HashSet<KeyCode> s_down = new HashSet<KeyCode>();
         static readonly HashSet<KeyCode> s_up = new HashSet<KeyCode>();
-        static readonly HashSet<KeyCode> s_tapped = new HashSet<KeyCode>();
         static float s_pendingScroll;
         static float s_scroll;
         static Vector3 s_mouse;
@@ -143,7 +142,7 @@ namespace UnityEngine
         public static Vector3 mousePosition => s_mouse;
         public static Gyroscope gyro { get; } = new Gyroscope();
 
-        public static bool GetKey(KeyCode key) => s_held.Contains(key) || s_tapped.Contains(key);
+        public static bool GetKey(KeyCode key) => s_held.Contains(key);
         public static bool GetKeyDown(KeyCode key) => s_down.Contains(key);
         public static bool GetKeyUp(KeyCode key) => s_up.Contains(key);
         public static bool GetMouseButton(int button) => GetKey(KeyCode.Mouse0 + button);
@@ -182,7 +181,6 @@ namespace UnityEngine
         {
             s_down.Clear();
             s_up.Clear();
-            s_tapped.Clear();
             foreach (var k in s_held) if (!s_prev.Contains(k)) s_down.Add(k);
             foreach (var k in s_prev) if (!s_held.Contains(k)) s_up.Add(k);
             s_prev.Clear();
@@ -199,7 +197,6 @@ namespace UnityEngine
             s_prev.Clear();
             s_down.Clear();
             s_up.Clear();
-            s_tapped.Clear();
             s_scroll = s_pendingScroll = 0f;
             s_mouse = s_lastMouse = s_mouseDelta = Vector3.zero;
             gyro.enabled = false;
