@@ -4,7 +4,7 @@ using Zalnorel.Global;
 
 /// <summary>
 /// The montage light: sun time and orientation, luminosity, lamp power, each kept within the range
-/// the Atmosphere menu's slider shows.
+/// the Atmosphere menu's slider shows; the sun follows the day/night mode.
 /// </summary>
 public class LightConfiguration : MonoBehaviour
 {
@@ -12,6 +12,7 @@ public class LightConfiguration : MonoBehaviour
     [SerializeField] private GameObject orientationMarker;
 
     private Light[] _lamps = new Light[0];
+    private bool _night;
 
     // Time: -78 (morning) to 78 (evening), 0 at noon.
     public float LightTime { get; private set; }
@@ -25,6 +26,16 @@ public class LightConfiguration : MonoBehaviour
     private void Awake()
     {
         PC.objLightConfiguration = this;
+    }
+
+    private void OnEnable()
+    {
+        UsefullEvents.NightMode += SetNightMode;
+    }
+
+    private void OnDisable()
+    {
+        UsefullEvents.NightMode -= SetNightMode;
     }
 
     private void Start()
@@ -64,7 +75,14 @@ public class LightConfiguration : MonoBehaviour
     public void ChangeLightLuminosityAbsolute(float value)
     {
         LightLuminosity = Mathf.Clamp(value, 0f, 0.9f);
-        sun.intensity = LightLuminosity;
+        sun.intensity = _night ? 0f : LightLuminosity;
+    }
+
+    // At night (any mode but Day) the sun gives no light; by day it shines at its luminosity.
+    private void SetNightMode(DayNightModeEnum mode)
+    {
+        _night = mode != DayNightModeEnum.Day;
+        sun.intensity = _night ? 0f : LightLuminosity;
     }
 
     // Power in percent: 100 gives the lamps an intensity of 1.

@@ -13,7 +13,12 @@ public class MontageSM
         _background = background;
     }
 
-    public bool NightMode { get; set; }
+    // A view of DayNightMode: night whenever the mode is not Day.
+    public bool NightMode
+    {
+        get => DayNightMode != DayNightModeEnum.Day;
+        set => DayNightMode = value ? DayNightModeEnum.Night : DayNightModeEnum.Day;
+    }
 
     public DayNightModeEnum DayNightMode { get; set; }
 

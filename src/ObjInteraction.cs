@@ -51,9 +51,19 @@ public class ObjInteraction : MonoBehaviour
         menu.SetVisibility(true, obj);
     }
 
-    // b: select obj, or clear the selection and end configuring; either ends a multi-selection.
+    // b: select obj, or clear the selection, end configuring and close the interaction menu;
+    // either ends a multi-selection, which brings back the main buttons that Select all hid.
     public void SetSelected(GameObject obj, bool b)
     {
+        var canvas = MontageManager.Instance.CanvasMontage;
+        if (!b && canvas.InteractionMenu.IsOpened())
+        {
+            canvas.InteractionMenu.HideMenu();
+        }
+        if (ObjsSelection.Count > 0)
+        {
+            canvas.ShowButtonsHolder();
+        }
         ObjsSelection.Clear();
         SelectedObject = b ? obj : null;
         if (!b)
@@ -62,9 +72,12 @@ public class ObjInteraction : MonoBehaviour
         }
     }
 
+    // The interaction menu stays as it is: Select all opens it again for the multi-selection.
     public void SelectAll()
     {
-        SetSelected(null, false);
+        ObjsSelection.Clear();
+        SelectedObject = null;
+        EndConfiguring(false);
         ObjsSelection.AddRange(FindObjectsOfType<ObjData>().Select(d => d.gameObject));
     }
 

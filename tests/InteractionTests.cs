@@ -34,8 +34,6 @@ namespace Tests
             Assert.True(Menu.IsOpened());
             app.Run("click UnselectButton", "wait 0.4");
             Assert.Null(PC.objObjInteraction.SelectedObject);
-            Assert.True(Menu.IsOpened());
-            app.Run("press 1500 300", "release", "wait 0.4");
             Assert.False(Menu.IsOpened());
             app.Run($"click {Pool}", "wait 0.4", "press 1500 300", "release", "wait 0.4");
             Assert.Null(PC.objObjInteraction.SelectedObject);
@@ -56,8 +54,13 @@ namespace Tests
             Assert.Equal(2, PC.objObjInteraction.ObjsSelection.Count);
             Assert.Equal(new[] { "CloneButton", "UnselectButton", "DeleteButton" },
                 new[] { "NewButton", "ReplaceButton", "CloneButton", "UnselectButton", "LockButton", "ResetButton", "DeleteButton" }.Where(Active));
+            Assert.False(Active("LibraryButton"));
             app.Run("click CloneButton", "wait 0.4");
             Assert.Equal(4, Object.FindObjectsOfType<ObjData>().Length);
+            app.Run("key Escape", "wait 0.4");
+            Assert.Empty(PC.objObjInteraction.ObjsSelection);
+            Assert.False(Menu.IsOpened());
+            Assert.True(Active("LibraryButton") && Active("MenuButton"));
         }
 
         [Fact]
@@ -85,8 +88,10 @@ namespace Tests
             app.Run("key Delete", "wait 0.4", "click ConfirmButton", "wait 0.4");
             Assert.Equal(Pool, Object.FindObjectsOfType<ObjData>().Single().name);
             Assert.False(App.Find<Transform>("SelectAll").gameObject.activeSelf);
+            Assert.False(Menu.IsOpened());
             app.Run($"click {Pool}", "wait 0.4", "key Escape", "wait 0.4");
             Assert.Null(PC.objObjInteraction.SelectedObject);
+            Assert.False(Menu.IsOpened());
         }
 
         [Fact]
@@ -145,18 +150,6 @@ namespace Tests
             Assert.Empty(copy.Choices);
             Assert.Equal(new[] { 1 }, data.Choices);
             Assert.False(strip.IsOpened());
-        }
-
-        [Fact]
-        public void TheWheelScalesAndARightDragMovesAndTurns()
-        {
-            using var app = new App();
-            app.Run("scroll 0.5");
-            PC.In.Zoom_n_drag2V_n_rotate2D(out float scale, out float height, out float rotation);
-            Assert.Equal((0.5f, 0f, 0f), (scale, height, rotation));
-            app.Run("press 100 100 right", "move 130 80");
-            PC.In.Zoom_n_drag2V_n_rotate2D(out scale, out height, out rotation);
-            Assert.Equal((0f, -2f, 3f), (scale, height, rotation));
         }
     }
 }

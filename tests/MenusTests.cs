@@ -32,13 +32,13 @@ namespace Tests
         public void TimeOpensOneSliderAndTheSliderSetsTheTimeInDaylight()
         {
             using var app = OpenMenu("AtmosphereButton");
-            MontageController.sm.NightMode = true;
-            app.Run("click Time", "press 1075 230", "release");
+            app.Run("click DayNight", "click DayNight", "click Time", "press 1075 230", "release");
             Assert.True(App.Find<ObjectManipulationPanel>("ManipulationPanel").isActiveAndEnabled);
             Assert.False(App.Find<RectTransform>("Slider2").gameObject.activeSelf);
             Assert.Equal(39, PC.objLightConfiguration.LightTime, 3);
             Assert.Equal("16 h 30", Value);
-            Assert.False(MontageController.sm.NightMode);
+            Assert.Equal(DayNightModeEnum.Day, MontageController.sm.DayNightMode);
+            Assert.Equal(0.5f, App.Find<Light>("Sun").intensity);
             // Noon points the sun straight down; 39 leans it 39 degrees round the north-south axis.
             var forward = App.Find<Light>("Sun").transform.forward;
             Assert.Equal((0.629f, -0.777f), (Round(forward.x), Round(forward.y)));
@@ -66,7 +66,8 @@ namespace Tests
             Assert.Equal(0.6f, App.Find<Light>("Sun").intensity, 3);
 
             app.Run("click LightPower");
-            Assert.True(MontageController.sm.NightMode);
+            Assert.Equal(DayNightModeEnum.Night, MontageController.sm.DayNightMode);
+            Assert.Equal(0, App.Find<Light>("Sun").intensity);
             app.Run("scroll 10");
             Assert.Equal("101%", Value);
             app.Run("press 1185 230", "move 1300 230", "release");
@@ -79,11 +80,12 @@ namespace Tests
         {
             using var app = OpenMenu("AtmosphereButton");
             var icon = App.Find<Image>("DayNightIcon");
-            foreach (var mode in new[] { DayNightModeEnum.ModelsNightOnly, DayNightModeEnum.Night, DayNightModeEnum.Day })
+            foreach (var (mode, sun) in new[] { (DayNightModeEnum.ModelsNightOnly, 0f), (DayNightModeEnum.Night, 0f), (DayNightModeEnum.Day, 0.5f) })
             {
                 app.Run("click DayNight");
                 Assert.Equal(mode, MontageController.sm.DayNightMode);
                 Assert.Equal(mode.ToString(), icon.sprite.name);
+                Assert.Equal(sun, App.Find<Light>("Sun").intensity);
             }
             Assert.False(App.Find<Transform>("Grid").gameObject.activeSelf);
         }

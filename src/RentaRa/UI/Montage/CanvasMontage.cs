@@ -57,5 +57,10 @@ namespace RentaRa.UI.Montage
         {
             buttonsHolder.SetActive(false);
         }
+
+        public void ShowButtonsHolder()
+        {
+            buttonsHolder.SetActive(true);
+        }
     }
 }
