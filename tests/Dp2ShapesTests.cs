@@ -13,7 +13,7 @@ namespace Tests
     {
         // A user's click: the mouse gets there first and the button stays down a frame, so the tab's
         // selection on press runs before the release.
-        static void Click(App app, float x, float y, string button = "") =>
+        internal static void Click(App app, float x, float y, string button = "") =>
             app.Run($"move {x} {y}", $"press {x} {y} {button}", "frames 1", $"release {button}", "frames 1");
 
         static void Click(App app, string name)
@@ -36,14 +36,16 @@ namespace Tests
         public void LineIsDrawnCompletedThickenedEditedMovedAndDeleted()
         {
             using var app = Dp2();
+            app.Run("type LineThickness 2,5");
             Add(app, "Line", 300, 600);
             Click(app, 400, 600);
             Click(app, 400, 700);
             Click(app, 400, 700, "right");
             var line = Shape<LineShape>();
             Assert.Same(line, Selected);
-            app.Run("type LineThickness 2,5");
             Assert.Equal(2.5f, line.GetComponent<LineRenderer>().widthMultiplier);
+            app.Run("type LineThickness 3");
+            Assert.Equal(3f, line.GetComponent<LineRenderer>().widthMultiplier);
             app.Run("hold LeftShift", "move 350 601", "press 350 601", "release", "let LeftShift");
             Near(new Vector2(50, 1), line.GetLinePoints()[1]);
             Click(app, 350, 601, "right");

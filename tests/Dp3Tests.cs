@@ -115,6 +115,10 @@ namespace Tests
             Assert.Equal(-57.25f, App.Find<RectTransform>("FrontTn2Marker").anchoredPosition.y, 3);
             Assert.Equal(-27.82f, App.Find<RectTransform>("SideTn1Marker").anchoredPosition.y, 2);
             Assert.Equal(2f, App.Find<RectTransform>("SideTn2Marker").anchoredPosition.y);
+            // Levels read as typed, with no float noise.
+            Assert.Equal("30 cm", Text("FrontTn1Text"));
+            app.Run("click FrontTab", "type Dp3Depth 2,1", "type FrontTn2 300");
+            Assert.Equal("210", Input("FrontTn2"));
         }
 
         [Fact]

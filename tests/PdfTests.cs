@@ -13,9 +13,9 @@ namespace Tests
 {
     public class PdfTests
     {
-        // Mode 2D with the export panel open: cerfa_number.csv holds csv (none when null), cerfa.pdf is a
-        // 200 x 300 pt page when cerfa; then the toggles named are clicked (the pages, cerfa and intro start on).
-        static App Panel(string csv, bool cerfa, params string[] toggles)
+        // Mode 2D with the export panel opened from the tab: cerfa_number.csv holds csv (none when null), cerfa.pdf
+        // is a 200 x 300 pt page when cerfa; then the toggles named are clicked (the pages, cerfa and intro start on).
+        static App Panel(string tab, string csv, bool cerfa, params string[] toggles)
         {
             var app = new App("mode2d", data =>
             {
@@ -27,7 +27,7 @@ namespace Tests
                 doc.Add(new Paragraph("cerfa"));
                 doc.Close();
             });
-            app.Run("click TabDP2", "click ExportDP");
+            app.Run($"click {tab}", "click ExportDP");
             app.Run(toggles.Select(t => "click Toggle" + t).ToArray());
             return app;
         }
@@ -43,7 +43,7 @@ namespace Tests
         [Fact]
         public void CombinedExportMergesIntroCerfaAndPagesIntoTheChosenFileThenOpensIt()
         {
-            using var app = Panel("cerfa 16702*01,DP\n", true, "DP1", "DP2", "DP7", "DP8");
+            using var app = Panel("TabDP2", "cerfa 16702*01,DP\n", true, "DP1", "DP2", "DP7", "DP8");
             app.Run("type ClientName Dupont/Marie");
             string file = Path.Combine(Out(app), "dossier.pdf");
             app.Answers.Enqueue(file);
@@ -66,10 +66,13 @@ namespace Tests
         [Fact]
         public void SeparateExportWritesOneFileAPageWithTheBlankDp2AndCopiesTheCerfa()
         {
-            using var app = Panel(null, true, "DP1", "DP3", "DP6", "DP7", "DP8", "Intro", "DP2Vierge");
+            // DP2 exported before its tab was ever shown.
+            using var app = Panel("TabDP0", null, true, "DP1", "DP3", "DP6", "DP7", "DP8", "Intro", "DP2Vierge");
             string dir = Out(app);
             app.Answers.Enqueue(dir);
-            app.Run("click ExportSeparate", "wait 3");
+            // The copy's scale bar is sized at the DP2 scale as the copy wakes, with no exception.
+            Assert.DoesNotContain("Exception", app.Run("click ExportSeparate", "wait 3"));
+            Assert.True(Tab_DP2.Instance != null);
             Assert.Equal(new[] { "DP2.pdf", "DP2_vierge.pdf", "cerfa.pdf" }, Files(dir));
             Assert.All(Directory.GetFiles(dir), f => Assert.Equal(1, new PdfReader(f).NumberOfPages));
             Assert.Equal("Les PDF ont été générés", Text("InfoMessage"));
@@ -99,7 +102,7 @@ namespace Tests
         [Fact]
         public void WriteProtectedFolderShowsTheErrorBoxAndAnEmptyCsvGivesTheDefaultCerfa()
         {
-            using var app = Panel("", false, "DP1", "DP2", "DP3", "DP6", "DP8");
+            using var app = Panel("TabDP2", "", false, "DP1", "DP2", "DP3", "DP6", "DP8");
             Assert.Equal("cerfa 13703", Text("CerfaNumber"));
             // Root may write anywhere but in a kernel folder such as sysfs; a machine without one cannot run this test.
             string folder = new[] { "/sys", "/sys/kernel", "/proc/sys" }.FirstOrDefault(Unwritable);
@@ -109,6 +112,11 @@ namespace Tests
             Assert.Equal("La création du PDF a échoué car le répertoire de sauvegarde est protégé en écriture", Text("InfoMessage"));
             Assert.True(Active("InfoError"));
             Assert.False(Active("LoadingCanvas"));
+            // Writing the combined file fails in a coroutine, which stops the export: no success is reported.
+            app.Answers.Enqueue(Path.Combine(folder, "dossier.pdf"));
+            app.Run("click InfoClose", "click ExportDP", "click ExportSingle", "wait 4");
+            Assert.False(Active("InfoBox"));
+            Assert.True(Active("LoadingCanvas"));
         }
 
         static bool Unwritable(string folder)

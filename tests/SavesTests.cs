@@ -10,6 +10,8 @@ using UnityEngine;
 using UnityEngine.UI;
 using Xunit;
 using Zalnorel.Global;
+using static Tests.Dp2ShapesTests;
+using static Tests.Dp2Tests;
 
 namespace Tests
 {
@@ -38,11 +40,6 @@ namespace Tests
         static JObject Json(string path) => JObject.Parse(File.ReadAllText(path));
 
         static int Objects => UnityEngine.Object.FindObjectsOfType<ObjData>().Length;
-
-        static void Add(App app, string type, int x, int y) => app.Run($"click {type}Add", $"move {x} {y}", $"press {x} {y}", "release");
-
-        static void Click(App app, int x, int y, string button = "") =>
-            app.Run($"move {x} {y}", $"press {x} {y} {button}", "frames 1", $"release {button}", "frames 1");
 
         [Fact]
         public void SaveWritesTheNamedFileAndLoadReplacesTheMontageWithItsObjectsPhotoAndLight()
@@ -130,6 +127,11 @@ namespace Tests
             Assert.Equal("Projet", App.Find<TMP_Text>("BottomText").text);
             Assert.Equal((20, true), (App.Find<RawImage>("CustomImage").texture.width, App.Find<RawImage>("CustomImage").gameObject.activeSelf));
             Assert.Equal(new Vector3(50, 60, -2), Tab_DP2.Instance.Get2DPool().localPosition);
+            // The loaded line is drawn with its points and thickness, and takes a click.
+            var line = UnityEngine.Object.FindObjectOfType<RentaRa.Mode2d.LineShape>().GetComponent<LineRenderer>();
+            Assert.Equal((3, 2.5f), (line.positionCount, line.widthMultiplier));
+            Click(app, 250, 525);
+            Assert.Same(line.GetComponent<RentaRa.Mode2d.LineShape>(), Tab_DP2.Instance.GetSelectedShape());
             app.Run("click TabDP3", "wait 1.1");
             Assert.Equal("30", App.Find<TMP_InputField>("FrontTn1").text);
             app.Run("click QuitMode2D");

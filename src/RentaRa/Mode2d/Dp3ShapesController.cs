@@ -126,8 +126,8 @@ namespace RentaRa.Mode2d
                 {
                     updatedValue = maxValue;
                     // Writing the capped text back fires this listener again with the capped
-                    // value.
-                    frontTn1IF.text = updatedValue.ToString();
+                    // value, printed with 7 significant digits as Unity prints a float.
+                    frontTn1IF.text = updatedValue.ToString("G7");
                 }
                 frontPoolImage.UpdateTn1Value(updatedValue / 100);
             });
@@ -140,7 +140,7 @@ namespace RentaRa.Mode2d
                 if (updatedValue > maxValue)
                 {
                     updatedValue = maxValue;
-                    frontTn2IF.text = updatedValue.ToString();
+                    frontTn2IF.text = updatedValue.ToString("G7");
                 }
                 frontPoolImage.UpdateTn2Value(updatedValue / 100);
             });
@@ -152,7 +152,7 @@ namespace RentaRa.Mode2d
                 if (updatedValue > maxValue)
                 {
                     updatedValue = maxValue;
-                    sideTn1IF.text = updatedValue.ToString();
+                    sideTn1IF.text = updatedValue.ToString("G7");
                 }
                 sidePoolImage.UpdateTn1Value(updatedValue / 100);
             });
@@ -166,7 +166,7 @@ namespace RentaRa.Mode2d
                 if (updatedValue > maxValue)
                 {                
                     updatedValue = maxValue;
-                    sideTn2IF.text = updatedValue.ToString();
+                    sideTn2IF.text = updatedValue.ToString("G7");
                 }
                 sidePoolImage.UpdateTn2Value(updatedValue / 100);
             });
@@ -290,9 +290,9 @@ namespace RentaRa.Mode2d
             
             // Setting these texts fires the input listeners, which resize the images before the
             // scale is recomputed.
-            lengthIF.text = _length.ToString();
-            depthIF.text = _depth.ToString();
-            widthIF.text = _width.ToString();
+            lengthIF.text = _length.ToString("G7");
+            depthIF.text = _depth.ToString("G7");
+            widthIF.text = _width.ToString("G7");
 
             UpdateMeterLength();
 

@@ -20,16 +20,17 @@ namespace RentaRa.Mode2d
 
         private float _tn1Value;
         private float _tn2Value;
+        // Levels print with 7 significant digits, as Unity prints a float: 30, not 30.000002.
         void Start()
         {
-            tn1Text.text = (_tn1Value * 100).ToString() + " cm";
-            tn2Text.text = (_tn2Value * 100).ToString() + " cm";
+            tn1Text.text = (_tn1Value * 100).ToString("G7") + " cm";
+            tn2Text.text = (_tn2Value * 100).ToString("G7") + " cm";
         }
         public void UpdateTn1Value(float tn1Value)
         {
             _tn1Value = tn1Value;
 
-            tn1Text.text = (_tn1Value * 100).ToString() + " cm";
+            tn1Text.text = (_tn1Value * 100).ToString("G7") + " cm";
             float tn1Ratio = _tn1Value / _depth;
             
             // The marker is placed below the top by the same share of image height as the level is
@@ -56,7 +57,7 @@ namespace RentaRa.Mode2d
         {
             _tn2Value = tn2Value;
 
-            tn2Text.text = (_tn2Value * 100).ToString() + " cm";
+            tn2Text.text = (_tn2Value * 100).ToString("G7") + " cm";
             float tn2Ratio = _tn2Value / _depth;
             tn2RectTransform.anchoredPosition = new Vector2(tn2RectTransform.anchoredPosition.x, -((tn2Ratio * poolImageRect.sizeDelta.y)) + 2);
         }

@@ -924,6 +924,9 @@ namespace RentaRa.Mode2d
 
         public void SetSavedData(DataContainer.LineShapeData lineShapeData)
         {
+            // Runs right after spawning, before Start: the same lazy setup, which Start's guard
+            // then keeps from repeating.
+            Start();
             _points.Clear();
 
             for (int i = 0; i < lineShapeData.points.Length; i++)

@@ -330,8 +330,11 @@ namespace UnityEngine
                 }
                 catch (Exception e)
                 {
+                    // As in Unity: logged, the coroutine stops, and one that waits on it never resumes.
                     Debug.LogException(e);
-                    Finish(c, true);
+                    c._failed = true;
+                    c._waiters.Clear();
+                    Finish(c, false);
                     return;
                 }
                 if (!moved)
@@ -352,7 +355,7 @@ namespace UnityEngine
                         c._endOfFrame = true;
                         return;
                     case Coroutine other:
-                        if (other._done) continue;
+                        if (other._done && !other._failed) continue;
                         c._waitingFor = other;
                         other._waiters.Add(c);
                         return;

@@ -309,6 +309,7 @@ namespace UnityEngine
         internal readonly MonoBehaviour _owner;
         internal readonly List<Coroutine> _waiters = new List<Coroutine>();
         internal bool _done;
+        internal bool _failed;
         internal int _resumeFrame;
         internal float _resumeTime = -1f;
         internal bool _endOfFrame;
