@@ -164,11 +164,7 @@ namespace Example
             var delete = Hidden(Kit.Button("Delete", root, 0, 0, 24, 24, "x"));
             EngineHost.AddPersistentListener(delete.onClick, shape, "OnDeleteButtonPressed");
             // A line's points are a nested canvas with its own raycaster, out of the tab's click test.
-            if (isLine)
-            {
-                points.Add<Canvas>();
-                points.Add<GraphicRaycaster>();
-            }
+            if (isLine) points.Add<GraphicRaycaster>();
             var deletePoint = Hidden(Kit.Image("DeletePoint", root, 0, 0, 24, 24, Color.red).Add<EventTrigger>());
             // On press: selecting the shape again, as the tab does for the press, hides this button before a click.
             var entry = new EventTrigger.Entry { eventID = EventTriggerType.PointerDown };

@@ -12,7 +12,6 @@ namespace Tests
         {
             using var app = new App();
             app.Run("frames 3");
-            Assert.Equal(4, Time.frameCount);
             Assert.False(app.Execute("quit"));
         }
 

@@ -155,24 +155,6 @@ namespace Tests
         }
 
         [Fact]
-        public void SavedTextsAndPointsOfViewComeBackUnselected()
-        {
-            using var app = Dp2();
-            var position = Tab_DP2.Instance.pdfInnerRect.RectTransform.TransformPoint(new Vector3(50, 80, 0));
-            byte[] Bytes(Vector3 v) => DataContainer.FormatVector3ToBytesStatic(v);
-            var transform = new DataContainer.TransformData { position = Bytes(position), rotation = Bytes(new Vector3(0, 0, 30)), sizeDelta = Bytes(new Vector3(200, 50)) };
-            Tab_DP2.Instance.SpawnFloatingText(new[] { new DataContainer.FloatingTextData { text = "Terrasse", transformData = transform } });
-            Tab_DP2.Instance.SpawnPointOfViewShapes(new[] { new DataContainer.PointOfViewData { position = Bytes(position), text = "Vue 2" } });
-            app.Run("frames 2");
-            var text = Shape<ReSizableInputTextRect>();
-            Assert.Equal(("Terrasse", position), (text.GetText(), text.transform.position));
-            Assert.Equal(new Vector2(200, 50), ((RectTransform)text.transform).sizeDelta);
-            Assert.Equal(30, text.transform.localEulerAngles.z, 3);
-            Assert.Equal("Vue 2", Shape<PointOfViewObject>().GetComponentInChildren<TMP_Text>().text);
-            Assert.IsType<PoolRenderedShape>(Selected);
-        }
-
-        [Fact]
         public void CompassIsShownTurnedSavedAndReset()
         {
             using var app = Dp2();

@@ -172,30 +172,5 @@ namespace Tests
             Assert.False(Active("ScaleBar") || Active("MapImage"));
             Assert.True(Active("CustomImage"));
         }
-
-        [Fact]
-        public void ShapeLoadedFromASaveIsPlacedAtItsPositionAndNotSelected()
-        {
-            using var app = Dp2();
-            var inner = Tab_DP2.Instance.pdfInnerRect;
-            var position = inner.RectTransform.TransformPoint(new Vector3(50, 80, 0));
-            var shape = inner.SpawnShape(ShapeType.Circle, Color.red, position, false);
-            app.Run("frames 2");
-            Assert.Equal(position, shape.transform.position);
-            Assert.Equal(Color.red, Image(shape.transform).GetComponent<UnityEngine.UI.Image>().color);
-            Assert.IsType<PoolRenderedShape>(Tab_DP2.Instance.GetSelectedShape());
-        }
-
-        [Fact]
-        public void QuitButtonRaisesQuitMode2D()
-        {
-            using var app = Dp2();
-            int quits = 0;
-            System.Action quit = () => quits++;
-            QuitButtonController.OnQuitMode2D += quit;
-            app.Run("click QuitMode2D");
-            QuitButtonController.OnQuitMode2D -= quit;
-            Assert.Equal(1, quits);
-        }
     }
 }

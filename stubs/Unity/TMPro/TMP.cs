@@ -33,8 +33,6 @@ namespace TMPro
             set => m_text = value ?? "";
         }
 
-        public void SetText(string value) => text = value;
-
         public void ForceMeshUpdate(bool ignoreActiveState = false, bool forceTextReparsing = false) { }
     }
 
@@ -56,8 +54,6 @@ namespace TMPro
 
         [SerializeField] string m_Text = "";
         public TMP_Text textComponent;
-        public Graphic placeholder;
-        public int characterLimit;
         public bool readOnly;
         public OnChangeEvent onValueChanged = new OnChangeEvent();
         public SubmitEvent onEndEdit = new SubmitEvent();
@@ -73,11 +69,9 @@ namespace TMPro
         void Set(string value, bool notify)
         {
             value ??= "";
-            if (characterLimit > 0 && value.Length > characterLimit) value = value.Substring(0, characterLimit);
             if (m_Text == value) return;
             m_Text = value;
             if (textComponent != null) textComponent.text = value;
-            if (placeholder != null) placeholder.enabled = value.Length == 0;
             if (notify) onValueChanged.Invoke(value);
         }
     }

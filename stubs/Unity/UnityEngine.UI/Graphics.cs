@@ -35,16 +35,7 @@ namespace UnityEngine.UI
 
     public class Image : MaskableGraphic
     {
-        public enum Type
-        {
-            Simple,
-            Sliced,
-            Tiled,
-            Filled
-        }
-
         public Sprite sprite;
-        public Type type;
 
         public override Texture mainTexture => sprite != null ? sprite.texture : null;
     }
@@ -58,10 +49,6 @@ namespace UnityEngine.UI
 
     /// <summary>Clips raycasts to its rect (the children outside it cannot be hit).</summary>
     public class RectMask2D : UIBehaviour
-    {
-    }
-
-    public class Mask : UIBehaviour
     {
     }
 
@@ -112,7 +99,7 @@ namespace UnityEngine.UI
 
         static bool Hit(RectTransform rt, Vector2 screen, Camera cam) => RectTransformUtility.RectangleContainsScreenPoint(rt, screen, cam);
 
-        // Canvas groups that block raycasts and masks that clip the point exclude a graphic.
+        // Canvas groups that block raycasts and rect masks that clip the point exclude a graphic.
         static bool RaycastAllowed(Graphic g, Vector2 screen, Camera cam)
         {
             bool ignoreGroups = false;
@@ -127,7 +114,7 @@ namespace UnityEngine.UI
                         ignoreGroups = group.ignoreParentGroups;
                     }
                 }
-                if (t != g.transform && (t.GetComponent<RectMask2D>() != null || t.GetComponent<Mask>() != null) && !Hit((RectTransform)t, screen, cam)) return false;
+                if (t != g.transform && t.GetComponent<RectMask2D>() != null && !Hit((RectTransform)t, screen, cam)) return false;
             }
             return true;
         }

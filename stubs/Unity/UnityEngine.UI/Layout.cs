@@ -1,5 +1,5 @@
-// Stand-in for uGUI's auto layout and scroll view (UnityEngine.UI package): vertical, horizontal and
-// grid layout groups, LayoutElement, ContentSizeFitter and ScrollRect. Layout runs before each frame
+// Stand-in for uGUI's auto layout and scroll view (UnityEngine.UI package): vertical and grid layout
+// groups, LayoutElement and ScrollRect. Layout runs before each frame
 // is drawn and on Canvas.ForceUpdateCanvases, placing children as uGUI does for the common settings.
 using System;
 using System.Collections.Generic;
@@ -87,7 +87,6 @@ namespace UnityEngine.UI
             {
                 foreach (var g in groups)
                 {
-                    g.GetComponent<ContentSizeFitter>()?.Fit();
                     g.Arrange();
                 }
             }
@@ -154,34 +153,12 @@ namespace UnityEngine.UI
         protected override int Axis => 1;
     }
 
-    public class HorizontalLayoutGroup : HorizontalOrVerticalLayoutGroup
-    {
-        protected override int Axis => 0;
-    }
-
     public class GridLayoutGroup : LayoutGroup
     {
-        public enum Constraint
-        {
-            Flexible,
-            FixedColumnCount,
-            FixedRowCount
-        }
-
         public Vector2 cellSize = new Vector2(100, 100);
         public Vector2 spacing;
-        public Constraint constraint;
-        public int constraintCount = 2;
-
-        int Columns(int n)
-        {
-            switch (constraint)
-            {
-                case Constraint.FixedColumnCount: return Math.Max(1, constraintCount);
-                case Constraint.FixedRowCount: return Math.Max(1, (int)Math.Ceiling(n / (float)Math.Max(1, constraintCount)));
-                default: return Math.Max(1, (int)Math.Floor((Rect.rect.width - padding.horizontal + spacing.x + 0.001f) / (cellSize.x + spacing.x)));
-            }
-        }
+        // As many columns as the width holds (the flexible constraint).
+        int Columns(int n) => Math.Max(1, (int)Math.Floor((Rect.rect.width - padding.horizontal + spacing.x + 0.001f) / (cellSize.x + spacing.x)));
 
         public override float PreferredSize(int axis)
         {
@@ -204,28 +181,6 @@ namespace UnityEngine.UI
                 Place(children[i], 0, x0 + i % cols * (cellSize.x + spacing.x), cellSize.x);
                 Place(children[i], 1, y0 + i / cols * (cellSize.y + spacing.y), cellSize.y);
             }
-        }
-    }
-
-    [RequireComponent(typeof(RectTransform))]
-    public class ContentSizeFitter : UIBehaviour
-    {
-        public enum FitMode
-        {
-            Unconstrained,
-            MinSize,
-            PreferredSize
-        }
-
-        public FitMode horizontalFit;
-        public FitMode verticalFit;
-
-        internal void Fit()
-        {
-            if (!isActiveAndEnabled) return;
-            var rt = (RectTransform)transform;
-            if (horizontalFit != FitMode.Unconstrained) rt.SetSizeWithCurrentAnchors(RectTransform.Axis.Horizontal, LayoutGroup.Preferred(rt, 0));
-            if (verticalFit != FitMode.Unconstrained) rt.SetSizeWithCurrentAnchors(RectTransform.Axis.Vertical, LayoutGroup.Preferred(rt, 1));
         }
     }
 

@@ -69,7 +69,6 @@ namespace UnityEngine.UI
 
         [SerializeField] bool m_IsOn = true;
         public Graphic graphic;
-        public ToggleGroup group;
         public ToggleEvent onValueChanged = new ToggleEvent();
 
         public bool isOn
@@ -84,42 +83,18 @@ namespace UnityEngine.UI
         {
             if (m_IsOn == value) return;
             m_IsOn = value;
-            if (group != null && value) group.NotifyToggleOn(this);
             if (graphic != null) graphic.CrossFadeAlpha(value ? 1f : 0f, 0f, true);
             if (notify) onValueChanged.Invoke(value);
         }
 
         public virtual void OnPointerClick(PointerEventData eventData)
         {
-            if (!Accepts(eventData)) return;
-            if (m_IsOn && group != null && !group.allowSwitchOff) return;
-            isOn = !isOn;
-        }
-    }
-
-    public class ToggleGroup : UIBehaviour
-    {
-        public bool allowSwitchOff;
-
-        internal void NotifyToggleOn(Toggle on)
-        {
-            foreach (var t in FindObjectsOfType<Toggle>(true))
-            {
-                if (t != on && t.group == this) t.isOn = false;
-            }
+            if (Accepts(eventData)) isOn = !isOn;
         }
     }
 
     public class Slider : Selectable, IPointerDownHandler, IDragHandler
     {
-        public enum Direction
-        {
-            LeftToRight,
-            RightToLeft,
-            BottomToTop,
-            TopToBottom
-        }
-
         [Serializable]
         public class SliderEvent : UnityEvent<float>
         {
@@ -128,8 +103,6 @@ namespace UnityEngine.UI
         [SerializeField] float m_Value;
         public float minValue;
         public float maxValue = 1f;
-        public bool wholeNumbers;
-        public Direction direction;
         public SliderEvent onValueChanged = new SliderEvent();
 
         public float value
@@ -149,22 +122,18 @@ namespace UnityEngine.UI
         void Set(float input, bool notify)
         {
             float v = Mathf.Clamp(input, Math.Min(minValue, maxValue), Math.Max(minValue, maxValue));
-            if (wholeNumbers) v = Mathf.Round(v);
             if (m_Value == v) return;
             m_Value = v;
             if (notify) onValueChanged.Invoke(v);
         }
 
-        // The pointer sets the value from its place along the slider's rect.
+        // The pointer sets the value from its place along the slider's rect, left to right.
         void FollowPointer(PointerEventData eventData)
         {
             var rt = (RectTransform)transform;
             if (!RectTransformUtility.ScreenPointToLocalPointInRectangle(rt, eventData.position, eventData.pressEventCamera, out var local)) return;
             var r = rt.rect;
-            bool vertical = direction == Direction.BottomToTop || direction == Direction.TopToBottom;
-            float n = vertical ? Mathf.InverseLerp(r.yMin, r.yMax, local.y) : Mathf.InverseLerp(r.xMin, r.xMax, local.x);
-            if (direction == Direction.RightToLeft || direction == Direction.TopToBottom) n = 1 - n;
-            normalizedValue = n;
+            normalizedValue = Mathf.InverseLerp(r.xMin, r.xMax, local.x);
         }
 
         public virtual void OnPointerDown(PointerEventData eventData)

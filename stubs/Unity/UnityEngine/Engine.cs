@@ -24,7 +24,7 @@ namespace UnityEngine
         internal static readonly List<Transform> Roots = new List<Transform>();
         static readonly List<Behaviour> s_behaviours = new List<Behaviour>();
         static readonly List<Coroutine> s_coroutines = new List<Coroutine>();
-        static readonly List<(Object obj, float time)> s_destroyQueue = new List<(Object, float)>();
+        static readonly List<Object> s_destroyQueue = new List<Object>();
         static readonly Dictionary<(Type, string), MethodInfo> s_methods = new Dictionary<(Type, string), MethodInfo>();
         internal static int Loading;
         internal static UnitySynchronizationContext Tasks;
@@ -308,7 +308,6 @@ namespace UnityEngine
             c._resumeFrame = 0;
             c._resumeTime = -1f;
             c._endOfFrame = false;
-            c._custom = null;
             while (true)
             {
                 if (c._done) return;
@@ -359,11 +358,6 @@ namespace UnityEngine
                         c._waitingFor = other;
                         other._waiters.Add(c);
                         return;
-                    case CustomYieldInstruction custom:
-                        if (!custom.keepWaiting) continue;
-                        c._custom = custom;
-                        c._resumeFrame = Time.frameCount + 1;
-                        return;
                     case IEnumerator nested:
                         c._stack.Push(nested);
                         continue;
@@ -386,24 +380,23 @@ namespace UnityEngine
                 }
                 if (c._endOfFrame || c._resumeFrame == 0 || c._resumeFrame > Time.frameCount) continue;
                 if (c._resumeTime >= 0 && Time.time + 1E-5f < c._resumeTime) continue;
-                if (c._custom != null && c._custom.keepWaiting) continue;
                 Advance(c);
             }
         }
 
         // ---- destroy ----
 
-        internal static void QueueDestroy(Object obj, float delay = 0f)
+        internal static void QueueDestroy(Object obj)
         {
             if (Object.IsNull(obj)) return;
-            s_destroyQueue.Add((obj, Time.time + delay));
+            s_destroyQueue.Add(obj);
         }
 
         static void ProcessDestroyQueue()
         {
-            var due = s_destroyQueue.Where(x => x.time <= Time.time + 1E-5f).ToList();
-            s_destroyQueue.RemoveAll(x => x.time <= Time.time + 1E-5f);
-            foreach (var (obj, _) in due) DestroyNow(obj);
+            var due = s_destroyQueue.ToList();
+            s_destroyQueue.Clear();
+            foreach (var obj in due) DestroyNow(obj);
         }
 
         internal static void DestroyNow(Object obj)

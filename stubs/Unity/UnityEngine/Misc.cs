@@ -34,11 +34,6 @@ namespace UnityEngine
         public static string dataPath { get; internal set; } = "";
         public static string persistentDataPath { get; internal set; } = "";
         public static RuntimePlatform platform => RuntimePlatform.LinuxPlayer;
-        public static string version => "1.0";
-
-        public delegate void LogCallback(string condition, string stackTrace, LogType type);
-
-        public static event LogCallback logMessageReceived;
 
         /// <summary>The URLs opened so far (mail and file viewers are the host's).</summary>
         public static IReadOnlyList<string> OpenedUrls => s_urls;
@@ -49,11 +44,7 @@ namespace UnityEngine
             Debug.Log("OpenURL: " + url);
         }
 
-        public static void Quit() => Debug.Log("Application.Quit");
-
         internal static void ResetUrls() => s_urls.Clear();
-
-        internal static void RaiseLog(string message, string stackTrace, LogType type) => logMessageReceived?.Invoke(message, stackTrace, type);
     }
 
     public enum ScreenOrientation
@@ -69,32 +60,24 @@ namespace UnityEngine
     {
         public static int width { get; private set; } = 1920;
         public static int height { get; private set; } = 1080;
-        public static bool fullScreen { get; set; } = true;
         public static ScreenOrientation orientation { get; set; } = ScreenOrientation.LandscapeLeft;
 
         public static void SetResolution(int w, int h, bool fullscreen)
         {
             width = w;
             height = h;
-            fullScreen = fullscreen;
         }
     }
 
     public class Display
     {
-        static Display[] s_displays = { new Display() };
-
-        public static Display[] displays => s_displays;
-        public static Display main => s_displays[0];
-        public bool active { get; private set; } = true;
-
-        public void Activate() => active = true;
+        public static Display[] displays { get; } = { new Display() };
+        public bool active => true;
     }
 
     public class Gyroscope
     {
         public bool enabled { get; set; }
-        public Quaternion attitude { get; internal set; } = Quaternion.identity;
     }
 
     public enum KeyCode
@@ -175,8 +158,6 @@ namespace UnityEngine
         /// <summary>Scroll wheel delta for the next frame only.</summary>
         public static void Scroll(float delta) => s_pendingScroll += delta;
 
-        public static void SetGyroAttitude(Quaternion attitude) => gyro.attitude = attitude;
-
         internal static void BeginFrame()
         {
             s_down.Clear();
@@ -200,7 +181,6 @@ namespace UnityEngine
             s_scroll = s_pendingScroll = 0f;
             s_mouse = s_lastMouse = s_mouseDelta = Vector3.zero;
             gyro.enabled = false;
-            gyro.attitude = Quaternion.identity;
         }
     }
 
@@ -209,25 +189,20 @@ namespace UnityEngine
         /// <summary>The fixed duration of a frame, in seconds.</summary>
         public const float FrameDuration = 1f / 30f;
 
-        public static float deltaTime => FrameDuration * timeScale;
+        public static float deltaTime => FrameDuration;
         public static float time { get; private set; }
-        public static float unscaledTime { get; private set; }
-        public static float realtimeSinceStartup => unscaledTime;
         public static int frameCount { get; private set; }
-        public static float timeScale { get; set; } = 1f;
 
         internal static void Advance()
         {
             frameCount++;
             time += deltaTime;
-            unscaledTime += FrameDuration;
         }
 
         internal static void Reset()
         {
             frameCount = 0;
-            time = unscaledTime = 0f;
-            timeScale = 1f;
+            time = 0f;
         }
     }
 
@@ -241,8 +216,6 @@ namespace UnityEngine
         public static void LogError(object message, Object context) => Write(LogType.Error, message);
         public static void LogException(Exception exception) => Write(LogType.Exception, exception);
 
-        public static void DrawLine(Vector3 start, Vector3 end, Color color) { }
-
         static void Write(LogType type, object message)
         {
             string text = message?.ToString() ?? "Null";
@@ -252,7 +225,6 @@ namespace UnityEngine
                 case LogType.Warning: Console.Out.WriteLine("[Warning] " + text); break;
                 default: Console.Out.WriteLine("[Error] " + text); break;
             }
-            Application.RaiseLog(text, message is Exception e ? e.StackTrace ?? "" : "", type);
         }
     }
 
@@ -264,10 +236,7 @@ namespace UnityEngine
         public static string GetString(string key) => GetString(key, "");
         public static void SetString(string key, string value) => s_values[key] = value;
         public static void SetInt(string key, int value) => s_values[key] = value;
-        public static float GetFloat(string key, float defaultValue = 0f) => s_values.TryGetValue(key, out var v) && v is float f ? f : defaultValue;
-        public static void SetFloat(string key, float value) => s_values[key] = value;
         public static void DeleteAll() => s_values.Clear();
-        public static void Save() { }
     }
 
     public sealed class SystemInfo

@@ -48,17 +48,8 @@ namespace UnityEngine
         public override string ToString() => IsNull(this) ? "null" : $"{name} ({GetType().Name})";
 
         public static void Destroy(Object obj) => Engine.QueueDestroy(obj);
-        public static void Destroy(Object obj, float t) => Engine.QueueDestroy(obj, t);
-
-        public static T Instantiate<T>(T original) where T : Object => (T)Engine.Instantiate(original, null, true, null);
 
         public static T Instantiate<T>(T original, Transform parent) where T : Object => (T)Engine.Instantiate(original, parent, false, null);
-
-        public static T Instantiate<T>(T original, Transform parent, bool worldPositionStays) where T : Object =>
-            (T)Engine.Instantiate(original, parent, worldPositionStays, null);
-
-        public static T Instantiate<T>(T original, Vector3 position, Quaternion rotation) where T : Object =>
-            (T)Engine.Instantiate(original, null, true, (position, rotation));
 
         public static T Instantiate<T>(T original, Vector3 position, Quaternion rotation, Transform parent) where T : Object =>
             (T)Engine.Instantiate(original, parent, true, (position, rotation));
@@ -97,11 +88,6 @@ namespace UnityEngine
         public GameObject() : this("New Game Object") { }
 
         public GameObject(string name) : this(name, true) { }
-
-        public GameObject(string name, params Type[] components) : this(name, true)
-        {
-            foreach (var t in components) AddComponent(t);
-        }
 
         internal GameObject(string name, bool register)
         {
@@ -195,16 +181,6 @@ namespace UnityEngine
             }
             return result.ToArray();
         }
-
-        public static GameObject Find(string name)
-        {
-            foreach (var go in Engine.SceneObjects())
-            {
-                if (go.activeInHierarchy && go.name == name) return go;
-            }
-            return null;
-        }
-
     }
 
     public class Component : Object
@@ -271,19 +247,6 @@ namespace UnityEngine
 
         public void StopCoroutine(IEnumerator routine) => Engine.StopCoroutine(this, routine);
 
-        public void StopAllCoroutines() => Engine.StopAllCoroutines(this);
-
-        public void Invoke(string methodName, float time)
-        {
-            StartCoroutine(InvokeLater(methodName, time));
-        }
-
-        IEnumerator InvokeLater(string methodName, float time)
-        {
-            yield return new WaitForSeconds(time);
-            Engine.CallMessage(this, methodName);
-        }
-
     }
 
     public class ScriptableObject : Object
@@ -314,7 +277,6 @@ namespace UnityEngine
         internal float _resumeTime = -1f;
         internal bool _endOfFrame;
         internal Coroutine _waitingFor;
-        internal CustomYieldInstruction _custom;
 
         internal Coroutine(MonoBehaviour owner, IEnumerator routine)
         {
@@ -331,47 +293,11 @@ namespace UnityEngine
         public WaitForSeconds(float seconds) { _seconds = seconds; }
     }
 
-    public sealed class WaitForSecondsRealtime : CustomYieldInstruction
-    {
-        readonly float _end;
-
-        public WaitForSecondsRealtime(float time) { _end = Time.realtimeSinceStartup + time; }
-
-        public override bool keepWaiting => Time.realtimeSinceStartup < _end;
-    }
-
     public sealed class WaitForEndOfFrame : YieldInstruction
     {
     }
 
-    public abstract class CustomYieldInstruction : IEnumerator
-    {
-        public abstract bool keepWaiting { get; }
-        public object Current => null;
-        public bool MoveNext() => keepWaiting;
-        public void Reset() { }
-    }
-
-    public sealed class WaitUntil : CustomYieldInstruction
-    {
-        readonly Func<bool> _predicate;
-
-        public WaitUntil(Func<bool> predicate) { _predicate = predicate; }
-
-        public override bool keepWaiting => !_predicate();
-    }
-
-    public sealed class WaitWhile : CustomYieldInstruction
-    {
-        readonly Func<bool> _predicate;
-
-        public WaitWhile(Func<bool> predicate) { _predicate = predicate; }
-
-        public override bool keepWaiting => _predicate();
-    }
-
     public class AsyncOperation : YieldInstruction
     {
-        public float progress => 1f;
     }
 }

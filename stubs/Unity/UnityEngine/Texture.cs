@@ -16,12 +16,6 @@ namespace UnityEngine
         BGRA32 = 14
     }
 
-    public enum RenderTextureFormat
-    {
-        ARGB32 = 0,
-        Default = 7
-    }
-
     public class Texture : Object
     {
         internal int _width;
@@ -85,39 +79,13 @@ namespace UnityEngine
 
         public Color[] GetPixels() => (Color[])_pixels.Clone();
 
-        public Color[] GetPixels(int x, int y, int blockWidth, int blockHeight)
-        {
-            var result = new Color[blockWidth * blockHeight];
-            for (int j = 0; j < blockHeight; j++)
-                for (int i = 0; i < blockWidth; i++) result[j * blockWidth + i] = GetPixel(x + i, y + j);
-            return result;
-        }
-
         public void SetPixels(Color[] colors)
         {
             if (colors.Length != _pixels.Length) throw new ArgumentException("Array size must be at least width*height");
             Array.Copy(colors, _pixels, colors.Length);
         }
 
-        public void SetPixels(int x, int y, int blockWidth, int blockHeight, Color[] colors)
-        {
-            for (int j = 0; j < blockHeight; j++)
-                for (int i = 0; i < blockWidth; i++) SetPixel(x + i, y + j, colors[j * blockWidth + i]);
-        }
-
         public void Apply() { }
-
-        public void Apply(bool updateMipmaps) { }
-
-        public void Apply(bool updateMipmaps, bool makeNoLongerReadable) { }
-
-        public bool Reinitialize(int w, int h)
-        {
-            Allocate(w, h);
-            return true;
-        }
-
-        public bool Resize(int w, int h) => Reinitialize(w, h);
 
         /// <summary>Copies pixels of the active render texture (black where there is none) into this texture.</summary>
         public void ReadPixels(Rect source, int destX, int destY)
@@ -139,8 +107,6 @@ namespace UnityEngine
                 }
             }
         }
-
-        public void ReadPixels(Rect source, int destX, int destY, bool recalculateMipMaps) => ReadPixels(source, destX, destY);
 
         internal static Texture2D FromBitmap(SKBitmap bmp)
         {
@@ -203,8 +169,6 @@ namespace UnityEngine
             this.depth = depth;
         }
 
-        public RenderTexture(int width, int height, int depth, RenderTextureFormat format) : this(width, height, depth) { }
-
         public static RenderTexture GetTemporary(int width, int height) => GetTemporary(width, height, 0);
 
         public static RenderTexture GetTemporary(int width, int height, int depthBuffer)
@@ -222,8 +186,6 @@ namespace UnityEngine
         {
             if (temp != null && !s_pool.Contains(temp)) s_pool.Add(temp);
         }
-
-        public bool Create() => true;
 
         internal void Fill(Color c)
         {
@@ -265,9 +227,7 @@ namespace UnityEngine
         }
 
         /// <summary>Decodes PNG or JPEG bytes into the texture, which takes the image's size.</summary>
-        public static bool LoadImage(this Texture2D tex, byte[] data) => LoadImage(tex, data, false);
-
-        public static bool LoadImage(this Texture2D tex, byte[] data, bool markNonReadable)
+        public static bool LoadImage(this Texture2D tex, byte[] data)
         {
             if (data == null || data.Length == 0) return false;
             // Bytes that are no image give no codec (SKBitmap.Decode would throw on them).
@@ -321,16 +281,7 @@ namespace UnityEngine
 
         internal override Object CloneObject() => new Material(this);
 
-        public Color color { get => GetColor("_Color"); set => SetColor("_Color", value); }
-        public Texture mainTexture { get => GetTexture("_MainTex"); set => SetTexture("_MainTex", value); }
-
         public void SetVector(string n, Vector4 v) => _properties[n] = v;
         public Vector4 GetVector(string n) => _properties.TryGetValue(n, out var v) && v is Vector4 x ? x : Vector4.zero;
-        public void SetColor(string n, Color c) => _properties[n] = c;
-        public Color GetColor(string n) => _properties.TryGetValue(n, out var v) && v is Color c ? c : Color.white;
-        public void SetFloat(string n, float f) => _properties[n] = f;
-        public float GetFloat(string n) => _properties.TryGetValue(n, out var v) && v is float f ? f : 0f;
-        public void SetTexture(string n, Texture t) => _properties[n] = t;
-        public Texture GetTexture(string n) => _properties.TryGetValue(n, out var v) ? v as Texture : null;
     }
 }

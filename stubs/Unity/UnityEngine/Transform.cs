@@ -7,12 +7,6 @@ using System.Collections.Generic;
 
 namespace UnityEngine
 {
-    public enum Space
-    {
-        World,
-        Self
-    }
-
     public class Transform : Component, IEnumerable
     {
         [NonSerialized] internal Transform _parent;
@@ -182,27 +176,7 @@ namespace UnityEngine
 
         public Vector3 InverseTransformPoint(float x, float y, float z) => InverseTransformPoint(new Vector3(x, y, z));
 
-        public Vector3 TransformDirection(Vector3 d) => rotation * d;
-
         public Vector3 TransformVector(Vector3 v) => TransformPoint(v) - TransformPoint(Vector3.zero);
-
-        public void Translate(Vector3 translation) => Translate(translation, Space.Self);
-
-        public void Translate(Vector3 translation, Space relativeTo)
-        {
-            position += relativeTo == Space.World ? translation : TransformDirection(translation);
-        }
-
-        public void Rotate(Vector3 eulers) => Rotate(eulers, Space.Self);
-
-        public void Rotate(Vector3 eulers, Space relativeTo)
-        {
-            Quaternion q = Quaternion.Euler(eulers);
-            if (relativeTo == Space.Self) localRotation = _localRotation * q;
-            else rotation = q * rotation;
-        }
-
-        public void Rotate(float x, float y, float z) => Rotate(new Vector3(x, y, z));
 
         public IEnumerator GetEnumerator() => _children.ToArray().GetEnumerator();
 
@@ -222,12 +196,6 @@ namespace UnityEngine
         Vector2 _pivot = new Vector2(0.5f, 0.5f);
         Vector2 _anchoredPosition;
         Vector2 _sizeDelta = new Vector2(100, 100);
-
-        public enum Axis
-        {
-            Horizontal,
-            Vertical
-        }
 
         RectTransform ParentRect => _parent as RectTransform;
 
@@ -302,15 +270,6 @@ namespace UnityEngine
                 _sizeDelta += offset;
                 anchoredPosition += Vector2.Scale(offset, _pivot);
             }
-        }
-
-        public void SetSizeWithCurrentAnchors(Axis axis, float size)
-        {
-            int i = (int)axis;
-            Vector2 parentSize = ParentRect != null ? ParentRect.rect.size : Vector2.zero;
-            Vector2 sd = _sizeDelta;
-            sd[i] = size - parentSize[i] * (_anchorMax[i] - _anchorMin[i]);
-            sizeDelta = sd;
         }
 
         public void SetInsetAndSizeFromParentEdge(int edge, float inset, float size)
