@@ -12,7 +12,6 @@ public class LightConfiguration : MonoBehaviour
     [SerializeField] private GameObject orientationMarker;
 
     private Light[] _lamps = new Light[0];
-    private bool _night;
 
     // Time: -78 (morning) to 78 (evening), 0 at noon.
     public float LightTime { get; private set; }
@@ -75,14 +74,14 @@ public class LightConfiguration : MonoBehaviour
     public void ChangeLightLuminosityAbsolute(float value)
     {
         LightLuminosity = Mathf.Clamp(value, 0f, 0.9f);
-        sun.intensity = _night ? 0f : LightLuminosity;
+        sun.intensity = MontageController.sm.NightMode ? 0f : LightLuminosity;
     }
 
-    // At night (any mode but Day) the sun gives no light; by day it shines at its luminosity.
+    // At night (any mode but Day) the sun gives no light; by day it shines at its luminosity. The
+    // mode comes with the event, which fires before the montage state stores it.
     private void SetNightMode(DayNightModeEnum mode)
     {
-        _night = mode != DayNightModeEnum.Day;
-        sun.intensity = _night ? 0f : LightLuminosity;
+        sun.intensity = mode != DayNightModeEnum.Day ? 0f : LightLuminosity;
     }
 
     // Power in percent: 100 gives the lamps an intensity of 1.
