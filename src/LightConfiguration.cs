@@ -74,7 +74,7 @@ public class LightConfiguration : MonoBehaviour
     public void ChangeLightLuminosityAbsolute(float value)
     {
         LightLuminosity = Mathf.Clamp(value, 0f, 0.9f);
-        sun.intensity = MontageController.sm.NightMode ? 0f : LightLuminosity;
+        SetNightMode(MontageController.sm.DayNightMode);
     }
 
     // At night (any mode but Day) the sun gives no light; by day it shines at its luminosity. The
