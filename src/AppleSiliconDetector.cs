@@ -32,6 +32,23 @@ public class AppleSiliconDetector {
         }
     }
 
+    private bool IsTranslated() {
+        try {
+            // sysctl.proc_translated is 1 for a process run under Rosetta, and missing on Intel.
+            IntPtr size = (IntPtr)sizeof(int);
+            IntPtr output = Marshal.AllocHGlobal(size);
+            try {
+                return sysctlbyname("sysctl.proc_translated", output, ref size, IntPtr.Zero, IntPtr.Zero) == 0 && Marshal.ReadInt32(output) == 1;
+            }
+            finally {
+                Marshal.FreeHGlobal(output);
+            }
+        }
+        catch {
+            return false;
+        }
+    }
+
     [DllImport("libc")]
     private static extern int sysctlbyname(string name, IntPtr output, ref IntPtr outputLength, IntPtr newValue, IntPtr newValueLength);
 
@@ -44,7 +61,9 @@ public class AppleSiliconDetector {
 
         if (!string.IsNullOrEmpty(architecture)) {
             UnityEngine.Debug.Log($"Mac architecture is: {architecture} from GetHardwareArchitecture()");
-            return architecture == "arm64";
+            // An x86_64 player under Rosetta reads "x86_64" here; the process's translation flag
+            // tells Apple Silicon all the same.
+            return architecture == "arm64" || IsTranslated();
         }
 
         UnityEngine.Debug.Log($"Mac architecture is null");

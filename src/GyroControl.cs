@@ -65,13 +65,16 @@ public class GyroControl : MonoBehaviour
 
         if (!Cancelled)
         {
-            transform.parent = gyroPivot.transform;
+            // Without a gyroscope no pivot was made, and the camera keeps its parent.
+            if (gyroPivot)
+                transform.parent = gyroPivot.transform;
 
             gyroActive = true;
 
             if (gyroActive)
             {
-                transform.parent = originalParent;
+                if (gyroPivot)
+                    transform.parent = originalParent;
 
                 var rotation = transform.localRotation;
                 var euler = rotation.eulerAngles;
@@ -122,11 +125,14 @@ public class GyroControl : MonoBehaviour
     {
         if (gyroActive)
         {
-            gyro.enabled = false;
+            // Input.gyro, as gyro is unset when CalculateFromGyroData ran without a gyroscope.
+            Input.gyro.enabled = false;
             if (gyroPivot)
             {
                 Destroy(gyroPivot);
             }
+            // The next CalculateFromGyroData makes a new pivot.
+            gyroIntialized = false;
         }
     }
 

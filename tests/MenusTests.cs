@@ -160,7 +160,18 @@ namespace Tests
         public void GyroMakesOnePivotKeepsPitchAndRollAndRestoresThePan()
         {
             static int Pivots() => EngineHost.AllObjects().Count(g => g.name == "GyroPivot");
-            using (new App()) Assert.Equal(0, Pivots());
+            using (new App())
+            {
+                // Without a gyroscope there is no pivot: the pan comes back and the camera keeps its parent.
+                Assert.Equal(0, Pivots());
+                var still = App.Find<GyroControl>("MainCamera");
+                float pan = still.transform.localEulerAngles.y;
+                still.transform.localRotation = Quaternion.Euler(10, pan + 40, 5);
+                still.CalculateFromGyroData(Quaternion.identity);
+                Assert.Equal(pan, still.transform.localEulerAngles.y, 2);
+                Assert.Equal("Montage", still.transform.parent.name);
+                still.ExitGyro();
+            }
             SystemInfo.supportsGyroscope = true;
             using var app = new App();
             SystemInfo.supportsGyroscope = false;
@@ -180,6 +191,10 @@ namespace Tests
             app.Run("frames 1");
             Assert.Equal(0, Pivots());
             Assert.False(Input.gyro.enabled);
+            // A new gyro session makes a new pivot.
+            gyro.CalculateFromGyroData(Quaternion.identity);
+            Assert.Equal(1, Pivots());
+            Assert.Equal("Montage", gyro.transform.parent.name);
         }
     }
 }

@@ -82,14 +82,15 @@ namespace RentaRa.UI.Montage
             
             downButton.GetButton().onClick.AddListener(() =>
             {
-                // Adds one row: both rects grow by one line plus the grid's vertical spacing,
-                // animated over AnimeTime.
+                // Adds one row: both rects grow to their default height plus one line and the
+                // grid's vertical spacing a row, animated over AnimeTime; the target comes from the
+                // row count, so a click during the animation does not start from a mid size.
                 _currentLine ++;
                 upButton.MarkButtonInteractable(true);
                 
                 float yToAdd = lineHeight + gridLayoutGroup.spacing.y;
-                holderRect.DOSizeDelta(new Vector2(holderRect.sizeDelta.x, holderRect.sizeDelta.y + yToAdd), uISettings.AnimeTime);
-                scrollViewRect.DOSizeDelta(new Vector2(scrollViewRect.sizeDelta.x, scrollViewRect.sizeDelta.y + yToAdd), uISettings.AnimeTime);
+                holderRect.DOSizeDelta(new Vector2(holderRect.sizeDelta.x, holderRectDefaultYSize + _currentLine * yToAdd), uISettings.AnimeTime);
+                scrollViewRect.DOSizeDelta(new Vector2(scrollViewRect.sizeDelta.x, scrollViewRectDefaultYSize + _currentLine * yToAdd), uISettings.AnimeTime);
 
                 // The content is narrowed to fit the items over the new row count; 10 items of 175
                 // wide with 5 spacing over 2 rows give ceil(10/2)*180 = 900.
@@ -115,8 +116,8 @@ namespace RentaRa.UI.Montage
                 downButton.MarkButtonInteractable(true);
                 
                 float yToAdd = lineHeight + gridLayoutGroup.spacing.y;
-                holderRect.DOSizeDelta(new Vector2(holderRect.sizeDelta.x, Mathf.Max(lineHeight, holderRect.sizeDelta.y - yToAdd)), uISettings.AnimeTime);
-                scrollViewRect.DOSizeDelta(new Vector2(scrollViewRect.sizeDelta.x, Mathf.Max(lineHeight, scrollViewRect.sizeDelta.y - yToAdd)), uISettings.AnimeTime);
+                holderRect.DOSizeDelta(new Vector2(holderRect.sizeDelta.x, Mathf.Max(lineHeight, holderRectDefaultYSize + _currentLine * yToAdd)), uISettings.AnimeTime);
+                scrollViewRect.DOSizeDelta(new Vector2(scrollViewRect.sizeDelta.x, Mathf.Max(lineHeight, scrollViewRectDefaultYSize + _currentLine * yToAdd)), uISettings.AnimeTime);
 
                 float scrollViewMaxSize = _objects.Count * (itemWidth + gridLayoutGroup.spacing.x);
                 if (_currentLine > 0)
@@ -291,6 +292,9 @@ namespace RentaRa.UI.Montage
             System.IO.File.Delete(item.FilePath);
             Destroy(item.gameObject);
             _objects.Remove(item);
+            // The strip goes back to one row, with its width and row buttons for the holders left.
+            _currentLine = 0;
+            PreparePagination();
         }
         
         public void SetThumbnailsFromModule(string module, GameObject selectedObject, int selectedIndex = -1)
@@ -398,8 +402,8 @@ namespace RentaRa.UI.Montage
                 }
             }
 
-            // Heights go back to the defaults here while _currentLine is reset only by ClearMenu,
-            // so filling the menu always starts with one row.
+            // Heights go back to the defaults here while _currentLine is reset by ClearMenu and
+            // DeleteCustomPool, so filling the menu always starts with one row.
             holderRect.sizeDelta = new Vector2(holderRect.sizeDelta.x, holderRectDefaultYSize);
             scrollViewRect.sizeDelta = new Vector2(scrollViewRect.sizeDelta.x, scrollViewRectDefaultYSize);
         }
