@@ -245,15 +245,14 @@ public class ExportDPController : MonoBehaviour
 
 
         // The dialog result replaces the default path built just above; an empty result from a
-        // cancelled dialog makes GetDirectoryName return empty or null, so userPath ends up as
-        // just "/".
+        // cancelled dialog leaves userPath empty.
         userSaveFilePath = AskPathDialog(combined);
-        userPath = Path.GetDirectoryName(userSaveFilePath) + "/";
+        userPath = userSaveFilePath.Length == 0 ? "" : Path.GetDirectoryName(userSaveFilePath) + "/";
 
         Debug.Log("User path: " + userPath);
 
-        // A cancelled dialog yields a one-character userPath ("/"), which is how cancellation is
-        // detected here.
+        // A cancelled dialog yields an empty userPath, or a one-character one ("/"), which is how
+        // cancellation is detected here.
         if (string.IsNullOrEmpty(userPath) || userPath.Length == 1)
         {
             loadingCanvas.SetActive(false);
@@ -299,6 +298,9 @@ public class ExportDPController : MonoBehaviour
 
         List<byte[]> imagesBytes = new();
 
+        // Reset before the intro is written, so a failed intro save is reported too.
+        _errorHappenedWhileExporting = false;
+
         uiCapture.PrepareRectVariables();
         // The intro is captured twice: the first capture only primes the capture state, and the
         // second writes Page1.pdf, which the merge step picks up and later deletes.
@@ -310,21 +312,22 @@ public class ExportDPController : MonoBehaviour
         ScreenshotPDF(pdfIntro, userPath, $"Intro.jpg", _introPathFileName, createPdf: true);
 
 
-        _errorHappenedWhileExporting = false;
-
         // These stay -1 unless DP1 or DP2 go through the branch without PdfAdditionalPagesHolder;
         // the blank-page inserts then fall back to placing the page before the last captured
-        // image.
+        // image. Slot 6 then sets dp1Index to where the blank DP1 went.
         int dp1Index = -1;
         int dp2Index = -1;
 
         // Generate Pdfs
         for (int i = 0; i < arrayPDFs.Length; i++)
         {
-            if (pdfToPrint[i])
+            // A blank DP1 or DP2 whose page has a multi-page holder was already inserted with its
+            // exported filled page.
+            if (pdfToPrint[i] && !(i >= 6 && pdfToPrint[i - 6] && arrayPDFs[i].GetComponent<PdfAdditionalPagesHolder>() != null))
             {
                 PdfAdditionalPagesHolder pdfMultiplePagesHolder = arrayPDFs[i].GetComponent<PdfAdditionalPagesHolder>();
-                if (pdfMultiplePagesHolder != null)
+                // The holder branch is for the filled pages; slots 6 and 7 reuse them as blanks.
+                if (pdfMultiplePagesHolder != null && i < 6)
                 {
                     //Page 1
                     imagesBytes.Add(ScreenshotPDF(arrayPDFs[i], userPath, arrayNames[i], pdfNames[i], createPDf, 1));
@@ -384,15 +387,17 @@ public class ExportDPController : MonoBehaviour
                         Debug.Log("Adding DP1 vierge page");
                         int insertIndex = dp1Index != -1 ? dp1Index : Math.Max(0, imagesBytes.Count - 1);
                         imagesBytes.Insert(insertIndex, ScreenshotPDF(arrayPDFs[i], userPath, arrayNames[i], pdfNames[i], createPDf, pageIndex: 1, isEmptyPage: true));
+                        // Where the blank DP1 went, for the blank DP2 below.
+                        dp1Index = insertIndex;
 
                     }else if( i == 7 && toggleDP2Vierge.isOn)
                     {
                         Debug.Log("Adding DP2 vierge page");
                         int insertIndex = dp2Index != -1 ? dp2Index : Math.Max(0, imagesBytes.Count - 1);
-                        // When the blank DP1 was already inserted before DP2's recorded index,
-                        // everything after it shifted by one, so the index is bumped to still land
-                        // just before DP2.
-                        insertIndex = toggleDP1Vierge.isOn ? insertIndex + 1 : insertIndex;
+                        // When the blank DP1 was inserted in slot 6 at or before DP2's recorded
+                        // index, everything after it shifted by one, so the index is bumped to still
+                        // land just before DP2.
+                        insertIndex = toggleDP1Vierge.isOn && dp1Index != -1 && dp1Index <= insertIndex ? insertIndex + 1 : insertIndex;
                         imagesBytes.Insert(insertIndex, ScreenshotPDF(arrayPDFs[i], userPath, arrayNames[i], pdfNames[i], createPDf, pageIndex: 1, isEmptyPage: true));
                     }
                     else
@@ -753,8 +758,9 @@ public class ExportDPController : MonoBehaviour
             document.SetPageSize(new(_pdfDocumentSize.x, _pdfDocumentSize.y));
 
             string pdfPath = Path.Combine(userPath, pdfName);
-            // Create the PDF writer
-            PdfWriter.GetInstance(document, new FileStream(pdfPath, FileMode.Create));
+            // Create the PDF writer; the stream is closed even when a later step throws.
+            using var stream = new FileStream(pdfPath, FileMode.Create);
+            PdfWriter.GetInstance(document, stream);
             // Open the document
             document.Open();
 
@@ -904,8 +910,8 @@ public class ExportDPController : MonoBehaviour
             Document document = new();
             // Set the page size to A4
             document.SetPageSize(new(_pdfDocumentSize.x, _pdfDocumentSize.y));
-            // Create the PDF writer
-            FileStream file = new FileStream(filePath, FileMode.Create);
+            // Create the PDF writer; the stream is closed even when a later step throws.
+            using FileStream file = new FileStream(filePath, FileMode.Create);
             PdfWriter.GetInstance(document, file);
             // Open the document
             document.Open();
@@ -967,8 +973,7 @@ public class ExportDPController : MonoBehaviour
 
 
         _finalPdfPath = userSaveFilePath;
-        // The merge clears the error flag on success, which also hides earlier per-page save
-        // failures.
+        // A failed merge sets the error flag; a successful one keeps an earlier intro save failure.
         CombinePdfs(paths.ToArray(), _finalPdfPath);
 
         // Temporary files are deleted even when the merge failed.
@@ -1042,7 +1047,7 @@ public class ExportDPController : MonoBehaviour
                     // Missing sources are logged and skipped rather than aborting the merge.
                     if (!string.IsNullOrEmpty(path) && File.Exists(path))
                     {
-                        var reader = new PdfReader(path);
+                        using var reader = new PdfReader(path);
                         for (int i = 1; i <= reader.NumberOfPages; i++)
                         {
                             var importedPage = pdfCopy.GetImportedPage(reader, i);
@@ -1057,8 +1062,6 @@ public class ExportDPController : MonoBehaviour
                 }
                 document.Close();
             }
-            // A successful merge resets the error flag even if earlier page writes had set it.
-            _errorHappenedWhileExporting = false;
             return true;
 
         }

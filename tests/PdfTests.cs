@@ -1,6 +1,7 @@
 using System;
 using System.IO;
 using System.Linq;
+using Example;
 using iTextSharp.text;
 using iTextSharp.text.pdf;
 using RentaRa.UI;
@@ -79,6 +80,18 @@ namespace Tests
             // The blank page hid the pool of its copy only; the copies are gone.
             Assert.True(App.Find<Transform>("Pool").gameObject.activeSelf);
             Assert.Equal(0, App.Find<Transform>("PdfParent").childCount);
+        }
+
+        [Fact]
+        public void ABlankDp1WhosePageHasAMultiPageHolderIsCapturedOnce()
+        {
+            using var app = Panel("TabDP0", null, false, "DP2", "DP3", "DP6", "DP7", "DP8", "Cerfa", "Intro", "DP1Vierge");
+            App.Find<Transform>("Dp1Pdf").gameObject.AddComponent<PdfAdditionalPagesHolder>().Set("pages", new GameObject[0]);
+            string file = Path.Combine(Out(app), "dossier.pdf");
+            app.Answers.Enqueue(file);
+            app.Run("click ExportSingle", "wait 3");
+            // The blank DP1, then DP1.
+            Assert.Equal(2, new PdfReader(file).NumberOfPages);
         }
 
         [Fact]
