@@ -159,6 +159,8 @@ namespace Example
                 return;
             }
             string text = parts.Length > 1 ? parts[1] : "";
+            // The field has the focus, as the click into it that typing starts with gives it.
+            UnityEngine.EventSystems.EventSystem.current?.SetSelectedGameObject(field.gameObject);
             field.text = text;
             field.onEndEdit.Invoke(field.text);
             EngineHost.Step();

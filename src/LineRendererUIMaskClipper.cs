@@ -17,6 +17,12 @@ public class LineRendererUIMaskClipper : MonoBehaviour
         UpdateMask();
     }
     
+    void OnDestroy()
+    {
+        // The material instance made in Awake goes with this component.
+        Destroy(_uiMaterial);
+    }
+
     void Update()
     {
         if (uiMaskRectTransform == null) return;
@@ -33,8 +39,9 @@ public class LineRendererUIMaskClipper : MonoBehaviour
     {
         if (uiMaskRectTransform == null || _uiMaterial == null) return;
 
-        // A null worldCamera falls back to the main camera.
-        Camera cam = _canvas?.worldCamera ?? Camera.main; // Use canvas camera or fallback to main
+        // An overlay canvas projects with no camera; a null worldCamera falls back to the main
+        // camera.
+        Camera cam = _canvas != null && _canvas.renderMode == RenderMode.ScreenSpaceOverlay ? null : _canvas?.worldCamera ?? Camera.main; // No camera for an overlay canvas; else the canvas camera or fallback to main
 
         Vector2 minCorner = WorldToNormalizedScreen(uiMaskRectTransform.TransformPoint(uiMaskRectTransform.rect.min), cam);
         Vector2 maxCorner = WorldToNormalizedScreen(uiMaskRectTransform.TransformPoint(uiMaskRectTransform.rect.max), cam);

@@ -177,7 +177,9 @@ public class Tab_DP2 : DpShapeSpawner
     // Update is called once per frame
     void Update()
     {
-        if (Input.GetKeyUp(KeyCode.Delete))
+        // Delete in an input field being typed in erases a character, not the shape.
+        GameObject focused = EventSystem.current != null ? EventSystem.current.currentSelectedGameObject : null;
+        if (Input.GetKeyUp(KeyCode.Delete) && (focused == null || focused.GetComponent<TMP_InputField>() == null))
         {
             DeleteSelectedShape();
         }

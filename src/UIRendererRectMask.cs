@@ -54,7 +54,7 @@ public class UIRendererRectMask : MonoBehaviour
     {
         if (uiMaskRectTransform == null || uiMaterial == null) return;
 
-        Camera cam = _canvas?.worldCamera ?? Camera.main; // Use canvas camera or fallback to main
+        Camera cam = _canvas != null && _canvas.renderMode == RenderMode.ScreenSpaceOverlay ? null : _canvas?.worldCamera ?? Camera.main; // No camera for an overlay canvas; else the canvas camera or fallback to main
 
         Vector2 minCorner = WorldToNormalizedScreen(uiMaskRectTransform.TransformPoint(uiMaskRectTransform.rect.min), cam);
         Vector2 maxCorner = WorldToNormalizedScreen(uiMaskRectTransform.TransformPoint(uiMaskRectTransform.rect.max), cam);

@@ -1,3 +1,4 @@
+using System.Globalization;
 using System.IO;
 using Example;
 using RentaRa.Mode2d;
@@ -22,6 +23,15 @@ namespace Tests
             Click(app, p.x, p.y);
         }
 
+        // A command run on a system whose culture writes 2.5 as "2,5" and 1000 as "1.000".
+        static void German(App app, string command)
+        {
+            var culture = CultureInfo.CurrentCulture;
+            CultureInfo.CurrentCulture = new CultureInfo("de-DE");
+            try { app.Run(command); }
+            finally { CultureInfo.CurrentCulture = culture; }
+        }
+
         static T Shape<T>() where T : Component => Object.FindObjectOfType<T>();
 
         static object Selected => Tab_DP2.Instance.GetSelectedShape();
@@ -36,7 +46,7 @@ namespace Tests
         public void LineIsDrawnCompletedThickenedEditedMovedAndDeleted()
         {
             using var app = Dp2();
-            app.Run("type LineThickness 2,5");
+            German(app, "type LineThickness 2,5");
             Add(app, "Line", 300, 600);
             Click(app, 400, 600);
             Click(app, 400, 700);
@@ -59,7 +69,10 @@ namespace Tests
             Assert.Same(line, Selected);
             Click(app, "Delete");
             Assert.Null(Shape<LineShape>());
+            // With no number typed, a new line keeps its own thickness.
+            app.Run("type LineThickness ");
             Add(app, "Line", 300, 300);
+            Assert.Equal(1f, Shape<LineShape>().GetComponent<LineRenderer>().widthMultiplier);
             Click(app, 400, 300);
             app.Run("key Escape", "frames 2");
             Assert.True(Shape<LineShape>().IsLineCompleted() && Selected == Shape<LineShape>());
@@ -114,6 +127,8 @@ namespace Tests
             Assert.Equal("6.67 m", Text("Length"));
             app.Run("press 300 300", "move 320 300", "move 400 300", "release");
             Assert.Equal(("13.33 m", "13.33"), (Text("Length"), App.Find<TMP_InputField>("MeasureArrowSize").text));
+            German(app, "type MeasureArrowSize 7,5");
+            Assert.Equal(112.5f, App.Find<RectTransform>("Body").sizeDelta.x, 2);
             app.Run("type MeasureArrowSize 10");
             Assert.Equal(150, App.Find<RectTransform>("Body").sizeDelta.x, 2);
             Assert.Equal("10 m", Text("Length"));

@@ -128,7 +128,10 @@ namespace Tests
             Assert.Null(Tab_DP2.Instance.GetSelectedShape());
             Assert.True(Active("Pool"));
             Add(app, "Rectangle", 300, 600);
-            app.Run("key Delete");
+            // Delete while typing in the width erases a character, not the shape.
+            app.Run("type RectangleWidth 3", "key Delete");
+            Assert.Single(Shapes());
+            app.Run("press 300 600", "release", "key Delete");
             Assert.Empty(Shapes());
             Add(app, "Circle", 500, 300);
             app.Run("click CircleDelete");
@@ -142,6 +145,12 @@ namespace Tests
             using var app = Dp2();
             ExportDPManager.Instance.SetPoolInfoData(new PoolInfoData { Length = 8, Width = 4 });
             Add(app, "Rectangle", 300, 600);
+            Add(app, "FreeForm", 500, 300);
+            foreach (var (x, y) in new[] { (600, 300), (600, 400), (500, 400), (499, 299) }) Dp2ShapesTests.Click(app, x, y);
+            var form = Object.FindObjectOfType<FreeFormShape>();
+            Vector2 parent = form.transform.parent.position;
+            Vector2 Centre() => form.GetComponentsInChildren<FreeFormShapePoint>(true).Aggregate(Vector2.zero, (sum, p) => sum + (Vector2)p.transform.position) / 5;
+            var centre = Centre();
             var tabs = App.Find<Mode2D_mapCanvas>("Mode2DCanvas");
             app.Run("click Dp0Button", "choose Dp2Scale 3");
             Assert.Equal(0, tabs.GetLastTabOpened());
@@ -151,6 +160,8 @@ namespace Tests
             app.Run("click TabDP2");
             Assert.Equal(2, tabs.GetLastTabOpened());
             Near(new Vector2(30, 18), Image(Shapes()[0]).sizeDelta);
+            // The free form shrinks towards the page's centre: 1/200 to 1/500.
+            Near(parent + 0.4f * (centre - parent), Centre());
             Near(new Vector2(60, 6), App.Find<RectTransform>("Bar").sizeDelta);
             Assert.EndsWith("Echelle: 1/500</size>", App.Find<TMP_Text>("Header").text);
         }

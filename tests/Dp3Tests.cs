@@ -58,6 +58,19 @@ namespace Tests
         }
 
         [Fact]
+        public void APoolWiderThanLongIsDrawnTallInTheTopViewAtOneScale()
+        {
+            using var app = new App("mode2d");
+            ExportDPManager.Instance.SetPoolInfoData(new PoolInfoData { Length = 4, Width = 8, Depth = 1.5f });
+            string dir = Directory.CreateDirectory(Path.Combine(app.Data, "mode2d")).FullName;
+            Png(dir, "Top.png", 100, 200);
+            app.Run("click TabDP3", "frames 2");
+            // 200 px for 8 m: 25 px a metre.
+            Near(new Vector2(100, 200), Size("TopPoolImage"));
+            Assert.Equal(25f, Size("Dp3Bar").x, 3);
+        }
+
+        [Fact]
         public void WithoutExportDataTheMontagePoolGivesTheSizesAndWithoutPoolZeroAndLogs()
         {
             using (var app = new App("mode2d"))
@@ -87,6 +100,9 @@ namespace Tests
             Near(new Vector2(316, 80), Size("FrontPoolImage"));
             Near(new Vector2(160, 80), Size("SidePoolImage"));
             Assert.Equal(("7.90 m", "7.90 m", "2.00 m"), (Text("TopLength"), Text("FrontLength"), Text("SideWidth")));
+            // An emptied size reads as 0 until the new one is typed.
+            app.Run("type Dp3Width ");
+            Assert.Equal(("0.00 m", "0.00 m"), (Text("TopWidth"), Text("SideLength")));
             app.Run("type Dp3Width 2.5");
             Assert.Equal(("2.50 m", "2.50 m"), (Text("TopWidth"), Text("SideLength")));
             Near(new Vector2(100, 80), Size("SidePoolImage"));
@@ -119,6 +135,11 @@ namespace Tests
             Assert.Equal("30 cm", Text("FrontTn1Text"));
             app.Run("click FrontTab", "type Dp3Depth 2,1", "type FrontTn2 300");
             Assert.Equal("210", Input("FrontTn2"));
+            // An emptied level is 0; an emptied depth caps the levels at 0.
+            app.Run("type FrontTn1 ");
+            Assert.Equal(("0 cm", 2f), (Text("FrontTn1Text"), App.Find<RectTransform>("FrontTn1Marker").anchoredPosition.y));
+            app.Run("type Dp3Depth ", "type FrontTn1 40");
+            Assert.Equal("0", Input("FrontTn1"));
         }
 
         [Fact]

@@ -82,6 +82,9 @@ namespace Tests
             controller.ChangeImageTexture(new Texture2D(800, 900));
             app.Run("scroll 1000");
             Assert.Equal((new Vector2(1600, 1800), new Vector2(10, 20)), (map.sizeDelta, map.anchoredPosition));
+            // A wheel notch changes the scale by 0.05.
+            app.Run("scroll -0.1");
+            Assert.Equal(new Vector2(1560, 1755), map.sizeDelta);
         }
     }
 }

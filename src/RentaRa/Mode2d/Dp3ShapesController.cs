@@ -75,13 +75,13 @@ namespace RentaRa.Mode2d
 
         private void Start()
         {
-            // Input is read with a comma or a dot as the decimal mark; float.Parse throws on empty
-            // or non-numeric text, which stops the handler.
+            // Input is read with a comma or a dot as the decimal mark; empty or partial text, such
+            // as "-" while typing, reads as 0.
             lengthIF.onValueChanged.AddListener((string value) =>
             {
-                string updatedValue = value.Replace(',', '.');
-                topPoolImage.UpdateFirstLineSize(float.Parse(updatedValue, CultureInfo.InvariantCulture));
-                frontPoolImage.UpdateFirstLineSize(float.Parse(updatedValue, CultureInfo.InvariantCulture));
+                float.TryParse(value.Replace(',', '.'), NumberStyles.Float, CultureInfo.InvariantCulture, out float updatedValue);
+                topPoolImage.UpdateFirstLineSize(updatedValue);
+                frontPoolImage.UpdateFirstLineSize(updatedValue);
                 // Every size change recomputes the shared scale so the section views match the top
                 // view.
                 UpdateMeterLength();
@@ -89,18 +89,18 @@ namespace RentaRa.Mode2d
 
             widthIF.onValueChanged.AddListener((string value) =>
             {
-                string updatedValue = value.Replace(',', '.');
-                topPoolImage.UpdateSecondLineSize(float.Parse(updatedValue, CultureInfo.InvariantCulture));
+                float.TryParse(value.Replace(',', '.'), NumberStyles.Float, CultureInfo.InvariantCulture, out float updatedValue);
+                topPoolImage.UpdateSecondLineSize(updatedValue);
                 // The crosswise section uses the pool width as its horizontal size.
-                sidePoolImage.UpdateWidthTopLineSize(float.Parse(updatedValue, CultureInfo.InvariantCulture));
+                sidePoolImage.UpdateWidthTopLineSize(updatedValue);
                 UpdateMeterLength();
             });
 
             depthIF.onValueChanged.AddListener((string value) =>
             {
-                string updatedValue = value.Replace(',', '.');
-                frontPoolImage.UpdateDepthSize(float.Parse(updatedValue, CultureInfo.InvariantCulture));
-                sidePoolImage.UpdateDepthSize(float.Parse(updatedValue, CultureInfo.InvariantCulture));
+                float.TryParse(value.Replace(',', '.'), NumberStyles.Float, CultureInfo.InvariantCulture, out float updatedValue);
+                frontPoolImage.UpdateDepthSize(updatedValue);
+                sidePoolImage.UpdateDepthSize(updatedValue);
                 UpdateMeterLength();
             });
 
@@ -120,8 +120,9 @@ namespace RentaRa.Mode2d
             // times 100), e.g. depth 1.5 caps input at 150; the image receives metres.
             frontTn1IF.onValueChanged.AddListener((string value) =>
             {
-                float updatedValue = float.Parse(value.Replace(',', '.'), CultureInfo.InvariantCulture);
-                float maxValue = float.Parse(depthIF.text.Replace(',', '.'), CultureInfo.InvariantCulture) * 100; // Convert to centimeters (100)
+                float.TryParse(value.Replace(',', '.'), NumberStyles.Float, CultureInfo.InvariantCulture, out float updatedValue);
+                float.TryParse(depthIF.text.Replace(',', '.'), NumberStyles.Float, CultureInfo.InvariantCulture, out float maxValue);
+                maxValue *= 100; // Convert to centimeters (100)
                 if (updatedValue > maxValue)
                 {
                     updatedValue = maxValue;
@@ -134,8 +135,9 @@ namespace RentaRa.Mode2d
 
             frontTn2IF.onValueChanged.AddListener((string value) =>
             {
-                float updatedValue = float.Parse(value.Replace(',', '.'), CultureInfo.InvariantCulture);
-                float maxValue = float.Parse(depthIF.text.Replace(',', '.'), CultureInfo.InvariantCulture) * 100; // Convert to centimeters (100)
+                float.TryParse(value.Replace(',', '.'), NumberStyles.Float, CultureInfo.InvariantCulture, out float updatedValue);
+                float.TryParse(depthIF.text.Replace(',', '.'), NumberStyles.Float, CultureInfo.InvariantCulture, out float maxValue);
+                maxValue *= 100; // Convert to centimeters (100)
 
                 if (updatedValue > maxValue)
                 {
@@ -147,8 +149,9 @@ namespace RentaRa.Mode2d
 
             sideTn1IF.onValueChanged.AddListener((string value) =>
             {
-                float updatedValue = float.Parse(value.Replace(',', '.'), CultureInfo.InvariantCulture);                
-                float maxValue = float.Parse(depthIF.text.Replace(',', '.'), CultureInfo.InvariantCulture) * 100; // Convert to centimeters (100)
+                float.TryParse(value.Replace(',', '.'), NumberStyles.Float, CultureInfo.InvariantCulture, out float updatedValue);                
+                float.TryParse(depthIF.text.Replace(',', '.'), NumberStyles.Float, CultureInfo.InvariantCulture, out float maxValue);
+                maxValue *= 100; // Convert to centimeters (100)
                 if (updatedValue > maxValue)
                 {
                     updatedValue = maxValue;
@@ -159,9 +162,10 @@ namespace RentaRa.Mode2d
 
             sideTn2IF.onValueChanged.AddListener((string value) =>
             {
-                float updatedValue = float.Parse(value.Replace(',', '.'), CultureInfo.InvariantCulture);
+                float.TryParse(value.Replace(',', '.'), NumberStyles.Float, CultureInfo.InvariantCulture, out float updatedValue);
                 
-                float maxValue = float.Parse(depthIF.text.Replace(',', '.'), CultureInfo.InvariantCulture) * 100; // Convert to centimeters (100)
+                float.TryParse(depthIF.text.Replace(',', '.'), NumberStyles.Float, CultureInfo.InvariantCulture, out float maxValue);
+                maxValue *= 100; // Convert to centimeters (100)
 
                 if (updatedValue > maxValue)
                 {                

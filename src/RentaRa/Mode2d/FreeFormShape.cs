@@ -145,6 +145,7 @@ namespace RentaRa.Mode2d
                     // Offset between the grab point and the shape position. Subtracting it while
                     // dragging keeps the shape from jumping to the cursor.
                     _originalOffset = new Vector3(localPoint.x, localPoint.y, transform.localPosition.z) - transform.localPosition;
+                    _originalMouseDragPosition = Input.mousePosition;
                     
                     // A transparent pixel means the press hit the clear part of the texture,
                     // outside the fill or on the outline border, so no drag starts.
@@ -627,7 +628,7 @@ namespace RentaRa.Mode2d
             }
 
             Vector2 parentPosition = _parentRect.position;
-            float newDistance = Vector3.Distance(centerOld, parentPosition) * scaleRatio;
+            float newDistance = Vector2.Distance(centerOld, parentPosition) * scaleRatio;
             Vector2 direction4 = ((Vector2)centerOld - parentPosition).normalized;
             centerOld = parentPosition + (direction4 * newDistance);
 
@@ -850,6 +851,8 @@ namespace RentaRa.Mode2d
             _textureWidth = Mathf.CeilToInt(maxX - minX);
             _textureHeight = Mathf.CeilToInt(maxY - minY);
             
+            // The previous texture is released before each redraw.
+            Destroy(_texture);
             _texture = new Texture2D(_textureWidth, _textureHeight);
             ClearTexture(Color.clear);
             shapeImage.gameObject.SetActive(true);

@@ -35,7 +35,8 @@ namespace RentaRa.Mode2d
             if (_canMove && Input.GetMouseButton(0) && _isSelected && IsPointInSideParentrect(Input.mousePosition))
             {
                 Vector2 mousePosition = _canvasCamera.ScreenToWorldPoint(Input.mousePosition);
-                transform.position = mousePosition;
+                // The point keeps its depth, the canvas plane's.
+                transform.position = new Vector3(mousePosition.x, mousePosition.y, transform.position.z);
                 OnPointMoved?.Invoke();
             }
 

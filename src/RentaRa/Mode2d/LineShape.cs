@@ -746,8 +746,8 @@ namespace RentaRa.Mode2d
                 }
             }
 
-            // Mean of handle world positions. An empty list divides by zero.
-            Vector3 middlePoint = _freeFormShapePoints.Aggregate(Vector3.zero, (acc, point) => acc + point.transform.position) / _freeFormShapePoints.Count;
+            // Mean of handle world positions; zero for a line completed before any click.
+            Vector3 middlePoint = _freeFormShapePoints.Aggregate(Vector3.zero, (acc, point) => acc + point.transform.position) / Mathf.Max(1, _freeFormShapePoints.Count);
 
             return (highestPoint, middlePoint);
         }

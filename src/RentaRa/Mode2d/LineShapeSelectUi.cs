@@ -1,3 +1,4 @@
+using System.Globalization;
 using TMPro;
 using UnityEngine;
 
@@ -25,9 +26,10 @@ namespace RentaRa.Mode2d
             {
                 if (string.IsNullOrEmpty(value)) return;
 
-                // A comma is turned into a dot so "1,5" parses like "1.5". float.Parse throws on
-                // anything else that is not a number, such as a lone "-" or ".".
-                float rawValue = float.Parse(value.Replace(',', '.'));
+                // A comma is turned into a dot so "1,5" parses like "1.5", whatever the system's
+                // culture. Anything else that is not a number, such as a lone "-" or ".", is left
+                // in the field until it is one.
+                if (!float.TryParse(value.Replace(',', '.'), NumberStyles.Float, CultureInfo.InvariantCulture, out float rawValue)) return;
 
                 float val = Mathf.Clamp(rawValue, thicknessRange.x, thicknessRange.y);
 
@@ -67,11 +69,11 @@ namespace RentaRa.Mode2d
         public override void AddShapeProperties(ShapeDP shapeDP)
         {
             LineShape line = shapeDP.GetComponent<LineShape>();
-            if (line != null)
+            // The field text is parsed again so a newly spawned line takes whatever thickness is
+            // currently typed, clamped the same way as in the input handler; with no number typed
+            // the line keeps its own.
+            if (line != null && float.TryParse(thicknessIF.text.Replace(',', '.'), NumberStyles.Float, CultureInfo.InvariantCulture, out float thickness))
             {
-                // The field text is parsed again so a newly spawned line takes whatever thickness
-                // is currently typed, clamped the same way as in the input handler.
-                float thickness = float.Parse(thicknessIF.text.Replace(',', '.'));
                 thickness = Mathf.Clamp(thickness, thicknessRange.x, thicknessRange.y);
                 line.SetLineThickness(thickness);
             }

@@ -1,4 +1,5 @@
 using System;
+using System.Globalization;
 using TMPro;
 using UnityEngine;
 using UnityEngine.UI;
@@ -66,7 +67,7 @@ namespace RentaRa.Mode2d
                         // While the add button flashes, typed lengths are ignored. DeSelect stops
                         // the flashing before SetText, so the clearing there does not resize a
                         // shape. An empty or unparsable value also leaves the shape unchanged.
-                        if (float.TryParse(value.Replace(',', '.'), out floatValue) && !_isFlashing)
+                        if (float.TryParse(value.Replace(',', '.'), NumberStyles.Float, CultureInfo.InvariantCulture, out floatValue) && !_isFlashing)
                         {
                             shape.SetLength(floatValue);
                         }

@@ -258,9 +258,9 @@ namespace RentaRa.Mode2d.GeoLocation
 
                 if (scrollAmount != 0)
                 {
-                    // The scale step is scroll × zoomSpeed × frame time. For example, 0.1 × 0.5 ×
-                    // 0.016 adds 0.0008.
-                    currentScaleValue = Mathf.Clamp(currentScaleValue + scrollAmount * zoomSpeed * Time.deltaTime, minZoom, maxZoom);
+                    // The scale step is scroll × zoomSpeed, the wheel's delta being per notch. For
+                    // example, 0.1 × 0.5 adds 0.05.
+                    currentScaleValue = Mathf.Clamp(currentScaleValue + scrollAmount * zoomSpeed, minZoom, maxZoom);
                     // Size is always derived from defaultImageSize, so scale stays absolute and
                     // repeated zooms never compound.
                     mapRect.sizeDelta =  defaultImageSize * currentScaleValue;
