@@ -321,11 +321,11 @@ public class ExportDPController : MonoBehaviour
         // Generate Pdfs
         for (int i = 0; i < arrayPDFs.Length; i++)
         {
+            PdfAdditionalPagesHolder pdfMultiplePagesHolder = arrayPDFs[i].GetComponent<PdfAdditionalPagesHolder>();
             // A blank DP1 or DP2 whose page has a multi-page holder was already inserted with its
             // exported filled page.
-            if (pdfToPrint[i] && !(i >= 6 && pdfToPrint[i - 6] && arrayPDFs[i].GetComponent<PdfAdditionalPagesHolder>() != null))
+            if (pdfToPrint[i] && !(i >= 6 && pdfToPrint[i - 6] && pdfMultiplePagesHolder != null))
             {
-                PdfAdditionalPagesHolder pdfMultiplePagesHolder = arrayPDFs[i].GetComponent<PdfAdditionalPagesHolder>();
                 // The holder branch is for the filled pages; slots 6 and 7 reuse them as blanks.
                 if (pdfMultiplePagesHolder != null && i < 6)
                 {
