@@ -653,8 +653,8 @@ public class ExportDPController : MonoBehaviour
         croppedTexture.Apply();
 
         // Save the Texture2D as a JPG file
-        byte[] pngData = croppedTexture.EncodeToJPG();
-        File.WriteAllBytes(userPath + name, pngData);
+        byte[] jpgData = croppedTexture.EncodeToJPG();
+        File.WriteAllBytes(userPath + name, jpgData);
 
         // Clean up and restore the camera's original settings
         uiCamera.targetTexture = null;

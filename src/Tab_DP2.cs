@@ -442,7 +442,7 @@ public class Tab_DP2 : DpShapeSpawner
         if (tex != null)
             return tex.EncodeToPNG();
       
-        return new byte[1] { (byte)0 };
+        return new byte[1] { 0 };
     }
 
     public bool GetCustomImageToggleValue()
@@ -716,8 +716,8 @@ public class Tab_DP2 : DpShapeSpawner
                 break;
             case ShapeType.Circle:
                 CircleShapeSelectUi circleShapeSelectUi = uiSelected.GetComponent<CircleShapeSelectUi>();
-                StandardShape standardShape2 = shapeDP.GetComponent<StandardShape>();
-                circleShapeSelectUi.SetDiameterInputFieldValue(standardShape2.GetWidth());
+                StandardShape circleShape = shapeDP.GetComponent<StandardShape>();
+                circleShapeSelectUi.SetDiameterInputFieldValue(circleShape.GetWidth());
                 break;
             case ShapeType.Line:
                 LineShapeSelectUi lineShapeSelectUi = uiSelected.GetComponent<LineShapeSelectUi>();

@@ -323,23 +323,23 @@ namespace RentaRa.Mode2d
         {
             string folderName = "mode2d";
 
-            string applicationDataPath = Application.persistentDataPath;
-            if (!Directory.Exists(applicationDataPath))
+            string persistentDataPath = Application.persistentDataPath;
+            if (!Directory.Exists(persistentDataPath))
             {
                 Debug.LogError("Exported mode2d images doesn't exist");
                 return;
             }
 
-            string filePath = applicationDataPath + "/" + folderName;
-            if (!Directory.Exists(filePath))
+            string folderPath = persistentDataPath + "/" + folderName;
+            if (!Directory.Exists(folderPath))
             {
                 Debug.LogError("Mode2d images folder is null");
                 return;
             }
 
-            string topImagePath = System.IO.Path.Combine(filePath, "Top.png");
-            string sideImagePath = System.IO.Path.Combine(filePath, "Side.png");
-            string frontImagePath = System.IO.Path.Combine(filePath, "Front.png");
+            string topImagePath = System.IO.Path.Combine(folderPath, "Top.png");
+            string sideImagePath = System.IO.Path.Combine(folderPath, "Side.png");
+            string frontImagePath = System.IO.Path.Combine(folderPath, "Front.png");
 
             LoadTopImage(topImagePath);
             // Front.png goes to LoadSideImage and Side.png to LoadFrontImage.

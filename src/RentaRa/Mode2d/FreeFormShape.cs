@@ -483,9 +483,9 @@ namespace RentaRa.Mode2d
             List<Vector3> updatedPoints = new List<Vector3>();
             foreach (var point in _freeFormShapePoints)
             {
-                Vector3 localMousePos = lineRenderer.transform.InverseTransformPoint(point.transform.position);
-                localMousePos.z = 0;
-                updatedPoints.Add(localMousePos);
+                Vector3 pointLocalPosition = lineRenderer.transform.InverseTransformPoint(point.transform.position);
+                pointLocalPosition.z = 0;
+                updatedPoints.Add(pointLocalPosition);
             }
             
             lineRenderer.positionCount = updatedPoints.Count;
@@ -563,9 +563,9 @@ namespace RentaRa.Mode2d
             List<Vector3> updatedPoints = new List<Vector3>();
             foreach (var point in _freeFormShapePoints)
             {
-                Vector3 localMousePos = lineRenderer.transform.InverseTransformPoint(point.transform.position);
-                localMousePos.z = 0;
-                updatedPoints.Add(localMousePos);
+                Vector3 pointLocalPosition = lineRenderer.transform.InverseTransformPoint(point.transform.position);
+                pointLocalPosition.z = 0;
+                updatedPoints.Add(pointLocalPosition);
             }
             
             lineRenderer.positionCount = updatedPoints.Count;
@@ -611,9 +611,9 @@ namespace RentaRa.Mode2d
                 Vector2 newPointPosition = centerVec2 + (dirPointToCenter * newDistanceCenter);
                 
                 point.transform.position = new Vector3(newPointPosition.x, newPointPosition.y, point.transform.position.z);
-                Vector3 localMousePos = lineRenderer.transform.InverseTransformPoint(point.transform.position);
-                localMousePos.z = 0;
-                updatedPoints.Add(localMousePos);
+                Vector3 pointLocalPosition = lineRenderer.transform.InverseTransformPoint(point.transform.position);
+                pointLocalPosition.z = 0;
+                updatedPoints.Add(pointLocalPosition);
             }
             
             // Directions and distances are measured after the first pass, so they already include
@@ -621,16 +621,15 @@ namespace RentaRa.Mode2d
             List<Tuple<Vector2, float>> pointsInfo = new List<Tuple<Vector2, float>>();
             foreach (var point in _freeFormShapePoints)
             {
-                Component component = point;
-                float distance = Vector3.Distance(component.transform.position, centerOld);
-                Vector2 direction = ((Vector2)component.transform.position - (Vector2)centerOld).normalized;
+                float distance = Vector3.Distance(point.transform.position, centerOld);
+                Vector2 direction = ((Vector2)point.transform.position - (Vector2)centerOld).normalized;
                 pointsInfo.Add(Tuple.Create(direction, distance));
             }
 
             Vector2 parentPosition = _parentRect.position;
             float newDistance = Vector2.Distance(centerOld, parentPosition) * scaleRatio;
-            Vector2 direction4 = ((Vector2)centerOld - parentPosition).normalized;
-            centerOld = parentPosition + (direction4 * newDistance);
+            Vector2 directionFromParent = ((Vector2)centerOld - parentPosition).normalized;
+            centerOld = parentPosition + (directionFromParent * newDistance);
 
             for (int i = 0; i < _freeFormShapePoints.Count; i++)
             {
@@ -638,11 +637,11 @@ namespace RentaRa.Mode2d
                 Vector2 updatedPointPosition = (Vector2)centerOld + (pointsInfo[i].Item1 * pointsInfo[i].Item2);
                 point.transform.position = new Vector3(updatedPointPosition.x, updatedPointPosition.y, point.transform.position.z);
 
-                Vector3 localMousePos = lineRenderer.transform.InverseTransformPoint(point.transform.position);
-                localMousePos.z = 0;
+                Vector3 pointLocalPosition = lineRenderer.transform.InverseTransformPoint(point.transform.position);
+                pointLocalPosition.z = 0;
                 // This overwrites the positions collected in the first pass, so the line follows
                 // the final corner positions.
-                updatedPoints[i] = localMousePos;
+                updatedPoints[i] = pointLocalPosition;
             }
             
             lineRenderer.positionCount = updatedPoints.Count;
@@ -815,12 +814,12 @@ namespace RentaRa.Mode2d
             float minX = float.MaxValue, minY = float.MaxValue, maxX = float.MinValue, maxY = float.MinValue;
             
             List<Vector3> points = new List<Vector3>();
-            List<Vector3> points2 = new List<Vector3>();
+            List<Vector3> pointsWithoutLast = new List<Vector3>();
             
             foreach(var point in _freeFormShapePoints)
             {
                 points.Add(point.transform.localPosition);
-                points2.Add(point.transform.localPosition);
+                pointsWithoutLast.Add(point.transform.localPosition);
             }
             
             foreach(var point in points)
@@ -864,10 +863,10 @@ namespace RentaRa.Mode2d
             // The last corner of a shape closed by clicking sits on the first one, so it is left
             // out of these world-space bounds. Dropping it does not change the box, because the
             // first corner is still included.
-            points2.RemoveAt(points2.Count - 1);
+            pointsWithoutLast.RemoveAt(pointsWithoutLast.Count - 1);
             // World bounds of the corners under pointsHolder. Their centre is where the image is
             // placed, so the texture covers the outline.
-            var bounds2 = GetBounds(points2, pointsHolder);
+            var worldBounds = GetBounds(pointsWithoutLast, pointsHolder);
 
             for (int i = 0; i < allPoints.Length; i++)
             {
@@ -880,7 +879,7 @@ namespace RentaRa.Mode2d
 
             if (changePosition)
             {
-                shapeImage.transform.position = bounds2.center;
+                shapeImage.transform.position = worldBounds.center;
             }
 
             else

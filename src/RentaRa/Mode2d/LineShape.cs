@@ -499,8 +499,8 @@ namespace RentaRa.Mode2d
 
                 // A point lying exactly on the centroid normalizes to zero, so it stays on the
                 // centroid whatever the factor.
-                Vector2 directionToMiddle = (currentPointPos - middlePointPos).normalized;
-                Vector2 newPointPos = middlePointPos + directionToMiddle * distanceToMiddle;
+                Vector2 directionFromMiddle = (currentPointPos - middlePointPos).normalized;
+                Vector2 newPointPos = middlePointPos + directionFromMiddle * distanceToMiddle;
 
                 point.transform.position = new Vector3(newPointPos.x, newPointPos.y, point.transform.position.z);
 
@@ -517,10 +517,8 @@ namespace RentaRa.Mode2d
             
             foreach (FreeFormShapePoint point in _freeFormShapePoints)
             {
-                Component component = point as Component;
-                
-                float distance = Vector3.Distance(component.transform.position, middlePoint);
-                Vector2 direction = ((Vector2)component.transform.position - (Vector2)middlePoint).normalized;
+                float distance = Vector3.Distance(point.transform.position, middlePoint);
+                Vector2 direction = ((Vector2)point.transform.position - (Vector2)middlePoint).normalized;
         
                 directionsAndDistances.Add(Tuple.Create(direction, distance));
             }
@@ -530,9 +528,9 @@ namespace RentaRa.Mode2d
             float distanceFromParent = Vector3.Distance(middlePoint, parentPos) * scalingFactor;
             // The centroid is pushed along the line from the parent's position by the same factor.
             // Example: centroid 100 units from the parent with factor 2 ends up 200 units away.
-            Vector2 directionToParent = ((Vector2)middlePoint - parentPos).normalized;
+            Vector2 directionFromParent = ((Vector2)middlePoint - parentPos).normalized;
 
-            middlePoint = parentPos + directionToParent * distanceFromParent;
+            middlePoint = parentPos + directionFromParent * distanceFromParent;
             
             for (int i = 0; i < _freeFormShapePoints.Count; i++)
             {
@@ -946,8 +944,6 @@ namespace RentaRa.Mode2d
             Vector3 savedPosition = DataContainer.FormatBytesToVector3Static(lineShapeData.transformData.position);
             rectTransform.localPosition = savedPosition;
             
-            rectTransform.anchoredPosition = new Vector2(rectTransform.anchoredPosition.x, rectTransform.anchoredPosition.y);
-
             // Existing handles are replaced by one handle per saved position.
             foreach (var shapePoint in _freeFormShapePoints)
             {

@@ -311,8 +311,8 @@ namespace RentaRa.Mode2d
     
             // Scale the midpoint's distance from the parent by the scaling factor.
             float newOffsetDistance = Vector3.Distance(midPoint, parentPos) * scalingFactor;
-            Vector2 direction2 = (midPoint - parentPos).normalized;
-            midPoint = parentPos + direction2 * newOffsetDistance;
+            Vector2 directionFromParent = (midPoint - parentPos).normalized;
+            midPoint = parentPos + directionFromParent * newOffsetDistance;
 
             // Calculate new position for Point A by maintaining distance from new midpoint
             Vector2 adjustedNewA = midPoint + (directionA * distA);
@@ -352,16 +352,16 @@ namespace RentaRa.Mode2d
 
             float threshold = 46;
 
-            float distance1 = Mathf.Abs(Vector2.Distance(deleteRect.anchoredPosition, leftArrow.anchoredPosition));
-            float distance2 = Mathf.Abs(Vector2.Distance(deleteRect.anchoredPosition, rightArrow.anchoredPosition));
+            float distanceToLeft = Mathf.Abs(Vector2.Distance(deleteRect.anchoredPosition, leftArrow.anchoredPosition));
+            float distanceToRight = Mathf.Abs(Vector2.Distance(deleteRect.anchoredPosition, rightArrow.anchoredPosition));
             
             // if too close down, move to left side ends
-            if (distance1 < threshold)
+            if (distanceToLeft < threshold)
             {
                 var moveLeft = new Vector2(-42.0f, 0);
                 deleteRect.anchoredPosition += moveLeft;
             }
-            else if (distance2 < threshold)
+            else if (distanceToRight < threshold)
             {
                 var moveRight = new Vector2(42, 0);
                 deleteRect.anchoredPosition += moveRight;
@@ -390,11 +390,11 @@ namespace RentaRa.Mode2d
             List<RaycastResult> results = new List<RaycastResult>();
             _graphicRaycaster.Raycast(pointerEventData, results);
             
-            List<RaycastResult> tmp_results = new List<RaycastResult>();
+            List<RaycastResult> buttonRaycastResults = new List<RaycastResult>();
             // The delete button has its own GraphicRaycaster, so it is raycast separately because
             // the parent raycaster may not report hits on it.
-            deleteButton.GetComponent<GraphicRaycaster>().Raycast(pointerEventData, tmp_results);
-            results.AddRange(tmp_results);
+            deleteButton.GetComponent<GraphicRaycaster>().Raycast(pointerEventData, buttonRaycastResults);
+            results.AddRange(buttonRaycastResults);
 
             foreach (var result in results)
             {

@@ -380,10 +380,10 @@ namespace RentaRa.Mode2d
         public void SetAnchorDistanceLength(float targetDistance)
         {
             float currentDistance = Vector2.Distance(topLeft.transform.localPosition, bottomLeft.transform.localPosition); 
-            float targetWidth =  Mathf.Clamp(shapeImageHolder.sizeDelta.y * (targetDistance / currentDistance), minSize.y, maxSize.y);
+            float targetLength =  Mathf.Clamp(shapeImageHolder.sizeDelta.y * (targetDistance / currentDistance), minSize.y, maxSize.y);
             
             var currentSizeDelta = shapeImageHolder.sizeDelta;
-            currentSizeDelta.y = targetWidth;
+            currentSizeDelta.y = targetLength;
             
             shapeImageHolder.sizeDelta = currentSizeDelta;
             pointsHandlesHolder.sizeDelta = currentSizeDelta;
@@ -414,11 +414,11 @@ namespace RentaRa.Mode2d
 
         private void CalculateDeleteButtonPosition()
         {
-            var (lowestPoint, highestPoint) = GetHighestPointPosition();
+            var (highestPoint, centerPoint) = GetHighestPointPosition();
 
             // The button takes its x from the average of the corners and its y from the topmost
             // corner plus 1 unit, with no rotation.
-            deleteButton.transform.position = new Vector3(highestPoint.x, lowestPoint.y + 1, deleteButton.transform.position.z);
+            deleteButton.transform.position = new Vector3(centerPoint.x, highestPoint.y + 1, deleteButton.transform.position.z);
             deleteButton.transform.rotation = Quaternion.identity;
         }
 
@@ -433,13 +433,13 @@ namespace RentaRa.Mode2d
             Vector3 highestPoint = Vector3.zero;
             // Starts from float.MinValue so the first corner always replaces it. Among corners of
             // equal height the earliest in the list wins.
-            float minX = float.MinValue;
+            float highestY = float.MinValue;
             
             foreach (Vector3 point in points)
             {
-                if (point.y > minX)
+                if (point.y > highestY)
                 {
-                    minX = point.y;
+                    highestY = point.y;
                     highestPoint = point;
                 }
             }
@@ -489,14 +489,14 @@ namespace RentaRa.Mode2d
             EventTrigger.Entry entry = new () { eventID = eventType };
             // Each lambda captures the direction for its own handle, so the four handles share one
             // handler.
-            entry.callback.AddListener((data) => { action((BaseEventData)data, dragMultiplayer); });
+            entry.callback.AddListener((data) => { action(data, dragMultiplayer); });
             trigger.triggers.Add(entry);
         }
         
-        private void AddEventTrigger(EventTrigger trigger, EventTriggerType eventType, Action<BaseEventData, Vector2, Transform> action, Vector2 vector, Transform trans)
+        private void AddEventTrigger(EventTrigger trigger, EventTriggerType eventType, Action<BaseEventData, Vector2, Transform> action, Vector2 anchor, Transform trans)
         {
             EventTrigger.Entry entry = new() { eventID = eventType };
-            entry.callback.AddListener((data) => { action((BaseEventData)data, vector, trans); });
+            entry.callback.AddListener((data) => { action(data, anchor, trans); });
             trigger.triggers.Add(entry);
         }
         
