@@ -51,12 +51,12 @@ public class ObjInteraction : MonoBehaviour
         menu.SetVisibility(true, obj);
     }
 
-    // b: select obj, or clear the selection, end configuring and close the interaction menu;
+    // isSelected: select obj, or clear the selection, end configuring and close the interaction menu;
     // either ends a multi-selection, which brings back the main buttons that Select all hid.
-    public void SetSelected(GameObject obj, bool b)
+    public void SetSelected(GameObject obj, bool isSelected)
     {
         var canvas = MontageManager.Instance.CanvasMontage;
-        if (!b && canvas.InteractionMenu.IsOpened())
+        if (!isSelected && canvas.InteractionMenu.IsOpened())
         {
             canvas.InteractionMenu.HideMenu();
         }
@@ -65,8 +65,8 @@ public class ObjInteraction : MonoBehaviour
             canvas.ShowButtonsHolder();
         }
         ObjsSelection.Clear();
-        SelectedObject = b ? obj : null;
-        if (!b)
+        SelectedObject = isSelected ? obj : null;
+        if (!isSelected)
         {
             EndConfiguring(false);
         }
@@ -137,8 +137,8 @@ public class ObjInteraction : MonoBehaviour
         }
     }
 
-    // b: keep the configuration menu; the strip of choices closes.
-    public void EndConfiguring(bool b)
+    // keepConfigurationMenu: keep the configuration menu; the strip of choices closes.
+    public void EndConfiguring(bool keepConfigurationMenu)
     {
         var canvas = MontageManager.Instance.CanvasMontage;
         if (IsConfiguring && canvas.ObjectsMenuMontage.IsOpened())
@@ -146,7 +146,7 @@ public class ObjInteraction : MonoBehaviour
             canvas.ObjectsMenuMontage.Close();
         }
         IsConfiguring = false;
-        if (!b)
+        if (!keepConfigurationMenu)
         {
             canvas.ConfigurationMenu.SetVisibility(false);
         }

@@ -250,9 +250,9 @@ namespace RentaRa.UI.Montage
             }
         }
 
-        public void SetCustomizability(bool b)
+        public void SetCustomizability(bool isCustomizable)
         {
-            _isCustomizable = b;
+            _isCustomizable = isCustomizable;
         }
 
         /// <summary>

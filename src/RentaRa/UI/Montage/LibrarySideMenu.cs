@@ -37,7 +37,7 @@ namespace RentaRa.UI.Montage
         private ButtonInfo _openedButton;
         private ButtonInfo _selectedItemsButton;
 
-        public void SetupButtons(List<LibRootItem> SubItems, List<int> indexesList)
+        public void SetupButtons(List<LibRootItem> subItems, List<int> indexesList)
         {
             _index.AddRange(indexesList);
            
@@ -48,7 +48,7 @@ namespace RentaRa.UI.Montage
             int indexPosition = _index.Count;
             int iterator = 0;
             _index.Add(iterator);
-            foreach (var subItem in SubItems)
+            foreach (var subItem in subItems)
             {
                
                 _index[indexPosition] = iterator;

@@ -107,9 +107,9 @@ namespace RentaRa.UI.Montage
             });
         }
         
-        public void SetUp(OSLibMaterial OSLibMaterial, string lang = "en")
+        public void SetUp(OSLibMaterial oSLibMaterial, string lang = "en")
         {
-            _oSLibMaterial = OSLibMaterial;
+            _oSLibMaterial = oSLibMaterial;
             itemImage.texture = _oSLibMaterial.GetThumbnail().CheckTextureIsNull();
             // Material names alone have blank lines stripped, since they appear in a single name
             // label.

@@ -319,9 +319,9 @@ namespace RentaRa.UI.Montage
             List<OSLibModule> modulesList = yourObject?.GetModules()?.GetStandardModuleList();
             
             Debug.Log("Setting up thumbnails objects");
-            foreach (var colorsList in modulesList ?? new List<OSLibModule>())
+            foreach (var standardModule in modulesList ?? new List<OSLibModule>())
             {
-                foreach (var item in colorsList.GetColorsList())
+                foreach (var item in standardModule.GetColorsList())
                 {
                     if (item.GetColorType().Equals(module))
                     {
@@ -331,22 +331,22 @@ namespace RentaRa.UI.Montage
                     }
                 }
 
-                foreach (var texturelist in colorsList.GetTexturesList())
+                foreach (var texture in standardModule.GetTexturesList())
                 {
-                    if (texturelist.GetTextureType().Equals(module))
+                    if (texture.GetTextureType().Equals(module))
                     {
                         ObjectHolder current = Instantiate(objectHolderPrefab, objectsHolderParent);
-                        current.SetUp(texturelist, currentLanguage);
+                        current.SetUp(texture, currentLanguage);
                         _objects.Add(current);
                     }
                 }
 
-                foreach (var materiallist in colorsList.GetMaterialsList())
+                foreach (var material in standardModule.GetMaterialsList())
                 {
-                    if (materiallist.GetMaterialType().Equals(module))
+                    if (material.GetMaterialType().Equals(module))
                     {
                         ObjectHolder current = Instantiate(objectHolderPrefab, objectsHolderParent);
-                        current.SetUp(materiallist, currentLanguage);
+                        current.SetUp(material, currentLanguage);
                         _objects.Add(current);
                     }
                 }

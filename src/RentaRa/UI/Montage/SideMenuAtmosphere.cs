@@ -73,8 +73,7 @@ namespace RentaRa.UI.Montage
                 {
                     if (!this.deltaScale.Equals(0.0f))
                     {
-                        var num = this.deltaScale * 10f;
-                        PC.objLightConfiguration.ChangeLightTimeRelative(num);
+                        PC.objLightConfiguration.ChangeLightTimeRelative(this.deltaScale * 10f);
                         objectManipulationPanel.SliderController1.SetSliderFromRange(PC.objLightConfiguration.LightTime);
                     }
                     // The slider is pushed from the light value first and read back afterwards, so
@@ -85,17 +84,17 @@ namespace RentaRa.UI.Montage
                     // Maps the light time, which is set up on a -78..78 slider, to a clock hour
                     // centred on 12. Negative values use half the slope of positive ones, so -78
                     // gives 7.5 h and 78 gives about 21 h.
-                    var num3 = PC.objLightConfiguration.LightTime;
-                    if (num3 < 0.0)
-                        num3 = num3 * 0.05769231f + 12f;
+                    var clockHour = PC.objLightConfiguration.LightTime;
+                    if (clockHour < 0f)
+                        clockHour = clockHour * 0.05769231f + 12f;
                     else
-                        num3 = num3 * 0.1153846f + 12f;
+                        clockHour = clockHour * 0.1153846f + 12f;
                     // Truncating to four decimals keeps float noise such as 14.99999 from showing
                     // as 14 h 59. For example, 15.25 gives "15 h 15".
-                    var num4 = Mathf.Floor(num3 * 10000f) / 10000f;
-                    var num5 = Mathf.FloorToInt(num4);
-                    var num6 = Mathf.FloorToInt((num4 - num5) * 60f);
-                    objectManipulationPanel.SliderController1.SetTextValue($"{num5} h {num6:00}");
+                    var truncatedHour = Mathf.Floor(clockHour * 10000f) / 10000f;
+                    var hours = Mathf.FloorToInt(truncatedHour);
+                    var minutes = Mathf.FloorToInt((truncatedHour - hours) * 60f);
+                    objectManipulationPanel.SliderController1.SetTextValue($"{hours} h {minutes:00}");
                     break;
                 }
                 case RightMenuMontageActions.Orientation:
